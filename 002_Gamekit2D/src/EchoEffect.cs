@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Cludo;
 
 public class EchoEffect : MonoBehaviour
 {

@@ -309,7 +309,7 @@ public abstract class GameManager
 
                 if (CurrentPlayer.IsMe) {
                     if (mLudoGame.GetRank() == 1) {
-                        if (GameData.mGameData.mGameType == GameData.GameType.VS_COMPUTER)
+                        if (GameData.mGameData.mGameType == GameType.SinglePlayer)
                         {
                             GameData.mGameData.mPlayerData.mCludoData.mWinsVsComputer++;
                         }
@@ -365,7 +365,7 @@ public abstract class GameManager
     /// PlayerCount other than 2, 3 or 4 pays 0.
     /// </summary>
     public long GetWinChips() {
-        if (GameData.mGameData.mGameType == GameData.GameType.VS_COMPUTER) {
+        if (GameData.mGameData.mGameType == GameType.SinglePlayer) {
             return 500;
         }
 

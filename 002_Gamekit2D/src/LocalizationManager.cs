@@ -42,6 +42,7 @@ public class LocalizationManager : MonoBehaviour
         objArr[1] = ((int)objArr[1]) + 1;
         objArr[2] = textBitmapMetaData;
         objArr[0] = tex;
+        key_tex_ref_map[key] = objArr;
     }
     void Awake()
     {

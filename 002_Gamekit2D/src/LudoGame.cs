@@ -141,7 +141,7 @@ public class LudoGame : MonoBehaviour
 	public void InitPlayers ()
 	{
 		mPlayers = new ArrayList ();
-		if (GameData.mGameData.mGameType == GameType.Local) {
+		if (GameData.mGameData.mGameType == GameType.SinglePlayer) {
 			mGameManager = new LocalGameManager (this);
 			mChatButton.SetActive (false);
 		} else {

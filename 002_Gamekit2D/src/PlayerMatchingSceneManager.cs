@@ -228,7 +228,7 @@ public class PlayerMatchingSceneManager : MonoBehaviour {
                     mOpponentPanel[itr].AddButton.gameObject.SetActive(false);
                 }
                 if(GameData.mGameData.mGameType == GameType.PlayWithFriends) {
-                    if(GameData.mGameData.mRoomType == RoomType.Created) {
+                    if(GameData.mGameData.mRoomType == RoomType.Create) {
                         mPlayButton.gameObject.SetActive(true);
                     }
                     if(GameRoom.mGameRoom.mPlayerInfos.Count == 4) {

@@ -30,7 +30,7 @@ public class PlayerProfile : MonoBehaviour {
     public void DisplayPanel()
     {
         // Local games never open the profile panel.
-        if (GameData.mGameData.mGameType != GameType.Local)
+        if (GameData.mGameData.mGameType != GameType.SinglePlayer)
         {
             mPlayerProfilePanel.GetOnScreen();
             mPlayerProfilePanel.mPlayerName.GetComponent<DynamicTextTeset>().staticBmpCreated(mPlayerInfo.playerName, true);

@@ -122,7 +122,7 @@ public class VipTierManager
         }
     }
 
-    public void IncrSp(long val, bool rewardsp)
+    public void IncrSp(long val, bool rewardsp = false)
     {
         try
         {

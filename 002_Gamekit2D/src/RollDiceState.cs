@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The dice turns. Leaving with a new number (DiceRolled counts the spin first), the running
+/// challenge is judged and the local player is offered the challenges open after this roll.
+/// </summary>
+public class RollDiceState : FSMState<GameManager>
+{
+    public static readonly RollDiceState Instance = new RollDiceState();
+
+    private int mSpinCountOnEnter;
+
+    public override void Enter(GameManager gm) {
+        mSpinCountOnEnter = gm.mCurrenPlayerSpinCount;
+    }
+
+    public override void Exit(GameManager gm) {
+        // Left without a number (a reset or a connection error): no roll to judge or offer on.
+        if (gm.mCurrenPlayerSpinCount == mSpinCountOnEnter) return;
+
+        ChallengeManager challengeManager = gm.LudoGame.mChallengeManager;
+        JudgeChallenge(gm);
+
+        if (challengeManager != null && gm.CurrentPlayer.IsMe &&
+            !challengeManager.IsChallengeRunning()) {
+            List<Challenge> challenges = challengeManager.GetAvailableChallenges();
+            if (challenges.Count > 0) {
+                challengeManager.GetOnScreen(challenges);
+            }
+        }
+    }
+}

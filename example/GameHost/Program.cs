@@ -1,0 +1,14 @@
+using System;
+
+/// <summary>
+/// The host program: starts the game in its first scene and reads commands from standard input, one a line.
+/// Usage: GameHost [SCENE]   (default HomeScene; SkinDemo shows the UI skin kit)
+/// </summary>
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        Host.Start(args.Length > 0 ? args[0] : "SkinDemo");
+        Host.Run(Console.In);
+    }
+}

@@ -1,0 +1,345 @@
+// Stand-in for Unity's player loop: frames, Time, coroutines, Invoke, end-of-frame destroys, and scene loading.
+// EngineLoop is not Unity's: the host steps it.
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        internal static readonly Stopwatch sClock = Stopwatch.StartNew();
+        public static float time { get; internal set; }
+        public static float deltaTime { get; internal set; }
+        public static float unscaledDeltaTime => deltaTime;
+        public static float unscaledTime => time;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedTime { get; internal set; }
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; internal set; }
+        public static float realtimeSinceStartup => (float)sClock.Elapsed.TotalSeconds;
+    }
+
+    public class YieldInstruction { }
+    public class WaitForEndOfFrame : YieldInstruction { }
+    public class WaitForFixedUpdate : YieldInstruction { }
+    public class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float mSeconds;
+        public WaitForSeconds(float seconds) { mSeconds = seconds; }
+    }
+    public class WaitForSecondsRealtime : WaitForSeconds
+    {
+        public WaitForSecondsRealtime(float seconds) : base(seconds) { }
+    }
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public void Reset() { }
+    }
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> mPredicate;
+        public WaitUntil(Func<bool> predicate) { mPredicate = predicate; }
+        public override bool keepWaiting => !mPredicate();
+    }
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> mPredicate;
+        public WaitWhile(Func<bool> predicate) { mPredicate = predicate; }
+        public override bool keepWaiting => mPredicate();
+    }
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; protected internal set; }
+        public float progress => isDone ? 1f : 0f;
+        public bool allowSceneActivation { get; set; } = true;
+        public event Action<AsyncOperation> completed;
+        protected internal void Complete() { isDone = true; completed?.Invoke(this); }
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour mOwner;
+        internal IEnumerator mRoutine;
+        internal string mMethod;
+        internal readonly Stack<IEnumerator> mStack = new Stack<IEnumerator>();
+        internal object mWait;
+        internal float mResumeAt;
+        internal bool mDone;
+    }
+
+    static class Coroutines
+    {
+        internal static readonly List<Coroutine> sRunning = new List<Coroutine>();
+
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine) {
+            var co = new Coroutine { mOwner = owner, mRoutine = routine };
+            co.mStack.Push(routine);
+            if (!owner.gameObject.activeInHierarchy) {
+                Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+                co.mDone = true;
+                return co;
+            }
+            sRunning.Add(co);
+            Step(co);
+            return co;
+        }
+
+        internal static void Stop(MonoBehaviour owner, Func<Coroutine, bool> which) {
+            foreach (Coroutine co in sRunning.Where(c => c.mOwner == (object)owner && which(c)).ToList()) {
+                co.mDone = true;
+                sRunning.Remove(co);
+            }
+        }
+
+        /// <summary>Whether the coroutine's current wait is over at this point of the frame.</summary>
+        internal static bool Ready(Coroutine co, bool endOfFrame) {
+            switch (co.mWait) {
+                case WaitForEndOfFrame _: return endOfFrame;
+                case WaitForSeconds _: return !endOfFrame && Time.time >= co.mResumeAt;
+                case Coroutine other: return !endOfFrame && other.mDone;
+                case AsyncOperation op: return !endOfFrame && op.isDone;
+                case CustomYieldInstruction c: return !endOfFrame && !c.keepWaiting;
+                default: return !endOfFrame;
+            }
+        }
+
+        internal static void Step(Coroutine co) {
+            while (!co.mDone) {
+                if (co.mOwner.mDestroyed || co.mOwner.gameObject == null || !co.mOwner.gameObject.activeInHierarchy) { co.mDone = true; break; }
+                IEnumerator top = co.mStack.Peek();
+                bool more;
+                try {
+                    more = top.MoveNext();
+                } catch (Exception e) {
+                    Debug.LogException(e);
+                    co.mDone = true;
+                    break;
+                }
+                if (!more) {
+                    co.mStack.Pop();
+                    if (co.mStack.Count == 0) co.mDone = true;
+                    continue;
+                }
+                object current = top.Current;
+                if (current is IEnumerator nested && !(current is CustomYieldInstruction)) {
+                    co.mStack.Push(nested);
+                    continue;
+                }
+                co.mWait = current;
+                if (current is WaitForSeconds w) co.mResumeAt = Time.time + w.mSeconds;
+                return;
+            }
+            sRunning.Remove(co);
+        }
+
+        internal static void Resume(bool endOfFrame) {
+            foreach (Coroutine co in sRunning.ToList())
+                if (!co.mDone && Ready(co, endOfFrame)) Step(co);
+        }
+    }
+
+    public static class EngineLoop
+    {
+        internal class Invocation { public MonoBehaviour mOwner; public string mMethod; public float mAt, mRepeat; }
+        internal static readonly List<Invocation> sInvokes = new List<Invocation>();
+        internal static readonly List<Object> sDestroyQueue = new List<Object>();
+        internal static readonly List<(float, Action)> sDelayed = new List<(float, Action)>();
+        static readonly ConcurrentQueue<Action> sPosted = new ConcurrentQueue<Action>();
+        static float sFixedAccumulator;
+        static string sPendingScene;
+        static bool sInFrame;
+
+        /// <summary>Raised once a frame after Update and coroutines (tweens and animators hook here).</summary>
+        public static event Action Tick;
+        /// <summary>Raised after each FixedUpdate step (2D physics hooks here).</summary>
+        public static event Action FixedTick;
+        public static bool QuitRequested { get; internal set; }
+
+        /// <summary>Queues an action for the main thread; safe from any thread.</summary>
+        public static void Post(Action action) => sPosted.Enqueue(action);
+
+        internal static void RequestScene(string name) {
+            if (sInFrame) sPendingScene = name;
+            else SceneManagement.SceneManager.Build(name);
+        }
+
+        static IEnumerable<MonoBehaviour> Live() => GameObject.sAll.ToList()
+            .Where(g => g.activeInHierarchy).SelectMany(g => g.mComponents.OfType<MonoBehaviour>().ToList())
+            .Where(m => !m.mDestroyed && m.mEnabled && m.mAwake);
+
+        static void Each(string message) {
+            foreach (MonoBehaviour mb in Live().ToList())
+                if (!mb.mDestroyed && mb.isActiveAndEnabled) Lifecycle.Call(mb, message);
+        }
+
+        /// <summary>Runs one frame of dt seconds.</summary>
+        public static void Frame(float dt) {
+            sInFrame = true;
+            Time.deltaTime = dt * Time.timeScale;
+            Time.time += Time.deltaTime;
+            Time.frameCount++;
+            while (sPosted.TryDequeue(out Action a)) Safe(a);
+            foreach (MonoBehaviour mb in Live().Where(m => !m.mStarted).ToList()) {
+                mb.mStarted = true;
+                Lifecycle.Call(mb, "Start");
+            }
+            sFixedAccumulator += Time.deltaTime;
+            float delta = Time.deltaTime;
+            while (sFixedAccumulator >= Time.fixedDeltaTime) {
+                sFixedAccumulator -= Time.fixedDeltaTime;
+                Time.fixedTime += Time.fixedDeltaTime;
+                Time.deltaTime = Time.fixedDeltaTime;
+                Each("FixedUpdate");
+                Safe(() => FixedTick?.Invoke());
+                Time.deltaTime = delta;
+            }
+            foreach (Invocation inv in sInvokes.Where(i => i.mAt <= Time.time).ToList()) {
+                if (inv.mRepeat > 0) inv.mAt += inv.mRepeat; else sInvokes.Remove(inv);
+                if (!inv.mOwner.mDestroyed) Lifecycle.Call(inv.mOwner, inv.mMethod);
+            }
+            foreach (var d in sDelayed.Where(d => d.Item1 <= Time.time).ToList()) { sDelayed.Remove(d); Safe(d.Item2); }
+            Each("Update");
+            Coroutines.Resume(false);
+            Safe(() => Tick?.Invoke());
+            Each("LateUpdate");
+            Coroutines.Resume(true);
+            foreach (Object o in sDestroyQueue.ToList()) DestroyNow(o);
+            sDestroyQueue.Clear();
+            sInFrame = false;
+            if (sPendingScene != null) {
+                string scene = sPendingScene;
+                sPendingScene = null;
+                SceneManagement.SceneManager.Build(scene);
+            }
+        }
+
+        /// <summary>Runs frames of 1/30 s for that much game time.</summary>
+        public static void Advance(float seconds) {
+            for (float t = 0; t < seconds - 1e-4f; t += 1f / 30f) Frame(1f / 30f);
+        }
+
+        static void Safe(Action a) {
+            try { a(); } catch (Exception e) { Debug.LogException(e); }
+        }
+
+        internal static void DestroyNow(Object o) {
+            if (o == null) return;
+            if (o is GameObject go) {
+                if (go.activeInHierarchy) Lifecycle.Disable(go);
+                DestroyTree(go);
+                go.transform.mParent?.mChildren.Remove(go.transform);
+            } else if (o is Component c) {
+                if (c is MonoBehaviour mb && mb.mAwake) {
+                    if (mb.isActiveAndEnabled) Lifecycle.Call(mb, "OnDisable");
+                    Coroutines.Stop(mb, r => true);
+                    Lifecycle.Call(mb, "OnDestroy");
+                }
+                c.gameObject.mComponents.Remove(c);
+                c.mDestroyed = true;
+            } else o.mDestroyed = true;
+        }
+
+        static void DestroyTree(GameObject go) {
+            foreach (Transform child in go.transform.mChildren.ToList()) DestroyTree(child.gameObject);
+            foreach (Component c in go.mComponents.ToList()) {
+                if (c is MonoBehaviour mb && mb.mAwake) {
+                    Coroutines.Stop(mb, r => true);
+                    Lifecycle.Call(mb, "OnDestroy");
+                }
+                c.mDestroyed = true;
+            }
+            sInvokes.RemoveAll(i => i.mOwner.gameObject == (object)go);
+            go.mDestroyed = true;
+            GameObject.sAll.Remove(go);
+        }
+
+        /// <summary>Tells every component of every object that the application paused or resumed.</summary>
+        public static void Pause(bool paused) {
+            foreach (MonoBehaviour mb in Live().ToList()) Lifecycle.Call(mb, "OnApplicationPause", paused, true);
+            foreach (MonoBehaviour mb in Live().ToList()) Lifecycle.Call(mb, "OnApplicationFocus", !paused, true);
+        }
+
+        /// <summary>Quits: OnApplicationQuit on every component, then PlayerPrefs are saved.</summary>
+        public static void Quit() {
+            foreach (MonoBehaviour mb in Live().ToList()) Lifecycle.Call(mb, "OnApplicationQuit");
+            PlayerPrefs.Save();
+            QuitRequested = true;
+        }
+
+        /// <summary>Forgets every object, timer and event (tests start from nothing).</summary>
+        public static void Reset() {
+            foreach (GameObject go in GameObject.sAll.ToList()) { go.mDestroyed = true; foreach (Component c in go.mComponents) c.mDestroyed = true; }
+            GameObject.sAll.Clear();
+            Coroutines.sRunning.Clear();
+            sInvokes.Clear();
+            sDestroyQueue.Clear();
+            sDelayed.Clear();
+            while (sPosted.TryDequeue(out _)) { }
+            sPendingScene = null;
+            QuitRequested = false;
+            Time.time = 0;
+            Time.timeScale = 1f;
+            Resources.sAssets.Clear();
+            SceneManagement.SceneManager.sBuilders.Clear();
+            SceneManagement.SceneManager.sActive = null;
+            PlayerPrefs.Reload();
+        }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public Scene(string name) { this.name = name; }
+        public string name { get; }
+        public int buildIndex => SceneManager.sOrder.IndexOf(name);
+        public bool IsValid() => name != null;
+    }
+
+    public enum LoadSceneMode { Single, Additive }
+
+    public static class SceneManager
+    {
+        internal static readonly Dictionary<string, Action> sBuilders = new Dictionary<string, Action>();
+        internal static readonly List<string> sOrder = new List<string>();
+        internal static string sActive;
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
+
+        /// <summary>Not Unity's: the host registers how each scene is built.</summary>
+        public static void Register(string name, Action build) {
+            sBuilders[name] = build;
+            if (!sOrder.Contains(name)) sOrder.Add(name);
+        }
+
+        public static Scene GetActiveScene() => new Scene(sActive);
+        public static void LoadScene(string name) => EngineLoop.RequestScene(name);
+        public static void LoadScene(int index) => LoadScene(sOrder[index]);
+        public static AsyncOperation LoadSceneAsync(string name) {
+            LoadScene(name);
+            var op = new AsyncOperation();
+            EngineLoop.Post(op.Complete);
+            return op;
+        }
+
+        internal static void Build(string name) {
+            if (!sBuilders.TryGetValue(name, out Action build)) {
+                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+                return;
+            }
+            foreach (GameObject go in GameObject.sAll.ToList())
+                if (go.transform.parent == null && !go.mKeep && !go.mDestroyed) EngineLoop.DestroyNow(go);
+            sActive = name;
+            Debug.Log("Scene loaded: " + name);
+            build();
+            sceneLoaded?.Invoke(new Scene(name), LoadSceneMode.Single);
+        }
+    }
+}

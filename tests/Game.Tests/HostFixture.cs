@@ -1,0 +1,38 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts each test from nothing: a fresh engine, a fresh data folder, and captured output.</summary>
+public abstract class HostTest : IDisposable
+{
+    protected readonly List<string> Output = new List<string>();
+    protected readonly string DataFolder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+    protected HostTest()
+    {
+        Settings.DataFolder = DataFolder;
+        Settings.Output = line => { lock (Output) Output.Add(line); };
+        EngineLoop.Reset();
+    }
+
+    protected void Start(string scene) => Host.Start(scene);
+
+    protected void Run(params string[] commands)
+    {
+        foreach (string c in commands) Host.Execute(c);
+    }
+
+    protected GameObject Find(string name) => Host.Find(name);
+
+    protected T Get<T>(string name) => Find(name).GetComponent<T>();
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        if (Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true);
+    }
+}
