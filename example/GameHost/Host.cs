@@ -18,6 +18,7 @@ public static class Host
     public static void RegisterScenes()
     {
         SceneManager.Register("SkinDemo", SkinDemoScene.Build);
+        SceneManager.Register("HomeScene", HomeScene.Build);
     }
 
     public static void Start(string scene)
@@ -100,7 +101,7 @@ public static class Host
             if (t.enabled && !string.IsNullOrEmpty(t.text)) Settings.Output("  " + Path(t.gameObject) + ": " + t.text);
     }
 
-    static readonly string[] sShown = { "text", "sprite", "color", "fontSize", "font", "type", "fillAmount", "value", "isOn", "interactable", "enabled", "velocity" };
+    static readonly string[] sShown = { "text", "sprite", "color", "fontSize", "font", "type", "fillAmount", "value", "isOn", "mute", "interactable", "enabled", "velocity" };
 
     public static void Inspect(string name)
     {
