@@ -16,8 +16,9 @@ public class LocalizationManager : MonoBehaviour
     public void cleanRTText(RTTextScript textScriptComponent)
     {
         object[] objArr = null;
+        string key = textScriptComponent.dynamicText;
         // A key with no entry has nothing to release.
-        if (!key_tex_ref_map.TryGetValue(textScriptComponent.key, out objArr))
+        if (key == null || !key_tex_ref_map.TryGetValue(key, out objArr))
         {
             return;
         }
@@ -25,7 +26,7 @@ public class LocalizationManager : MonoBehaviour
         if (references == 1)
         {
             Object.Destroy(objArr[0] as Texture2D);
-            key_tex_ref_map.Remove(textScriptComponent.key);
+            key_tex_ref_map.Remove(key);
             return;
         }
         objArr[1] = references - 1;
@@ -109,7 +110,7 @@ public class LocalizationManager : MonoBehaviour
         {
             // Adds a placeholder entry first, so another request for the same text does not start
             // a second native bitmap.
-            setRTTextTextureRef(value, null, null); // to avoid recursion
+            key_tex_ref_map[value] = new object[] { null, 0, null }; // to avoid recursion
 
             com.rt.androidunityplugintext.TextLibHelper.getInstance().createTextBitmap(new string[] { value }, new string[] { value }, new int[] { fontSize });
         }

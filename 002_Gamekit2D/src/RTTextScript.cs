@@ -19,7 +19,7 @@ public class RTTextScript : MonoBehaviour
 
     public int dynamicFontSize;
 
-    private string dynamicText = null;
+    internal string dynamicText = null;
 
     public void OnEnable()
     {
@@ -93,7 +93,7 @@ public class RTTextScript : MonoBehaviour
         {
             return;
         }
-        imageHandle(tex, textBitmapMetaData, false);
+        imageHandle(tex, textBitmapMetaData, dynamic);
     }
 
     public void imageHandle(Texture2D tex, Dictionary<string, object> textBitmapMetaData, bool skipRecursion)
@@ -135,8 +135,8 @@ public class RTTextScript : MonoBehaviour
 
 
 
-        // Only the cached-texture path registers a reference here; the placeholder added on the
-        // first request stays as it is.
+        // A dynamic text registers its reference here, when its bitmap arrives or is taken from
+        // the cache; the arrival also fills in the placeholder of the first request.
         if (skipRecursion)
         {
             LocalizationManager.instance.setRTTextTextureRef(dynamic ? dynamicText : key, tex, textBitmapMetaData);

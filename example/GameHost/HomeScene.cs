@@ -152,9 +152,9 @@ public static class HomeScene
         settings.mSounds = Make.Obj("SoundToggle", s, typeof(Toggle)).GetComponent<Toggle>();
         settings.mMusic = Make.Obj("MusicToggle", s, typeof(Toggle)).GetComponent<Toggle>();
         settings.mSoundStatusText = Text("SoundStatus", s, "").gameObject;
-        settings.mSoundStatusText.AddComponent<RTTextScript>();
+        settings.mSoundStatusText.AddComponent<RTTextScript>().key = "on";
         settings.mMusicStatusText = Text("MusicStatus", s, "").gameObject;
-        settings.mMusicStatusText.AddComponent<RTTextScript>();
+        settings.mMusicStatusText.AddComponent<RTTextScript>().key = "on";
         Button settingsButton = Button("SettingsButton", c, null, StyledButton.ButtonType.Settings);
         // The toggles save when the player flips them, not while LoadData sets them.
         bool loading = false;
@@ -182,6 +182,7 @@ public static class HomeScene
         manager.mAnimator = Modal(home, c).modalPanelObject.GetComponent<Animator>();
 
         Make.Obj("Purchaser", c, typeof(Purchaser));
+        HomeShop.Build(c, screens, indicator, player);
         Make.Activate(canvas);
     }
 }

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
@@ -19,6 +20,10 @@ public static class Host
     {
         SceneManager.Register("SkinDemo", SkinDemoScene.Build);
         SceneManager.Register("HomeScene", HomeScene.Build);
+        SceneManager.Register("GameSelectionScene", GameSelectionScene.Build);
+        SceneManager.Register("GameScene", GameScene.Build);
+        SceneManager.Register("ShooterHomeScene", ShooterHomeScene.Build);
+        SceneManager.Register("ShooterGameScene", ShooterGameScene.Build);
     }
 
     public static void Start(string scene)
@@ -61,6 +66,8 @@ public static class Host
                 else field.text = cut < 0 ? "" : arg.Substring(cut + 1);
                 break;
             }
+            case "press": Pointer(arg, true); break;
+            case "release": Pointer(arg, false); break;
             case "wait": EngineLoop.Advance(float.Parse(arg, CultureInfo.InvariantCulture)); return;
             case "show": Show(); break;
             case "inspect": Inspect(arg); break;
@@ -94,6 +101,18 @@ public static class Host
         Settings.Output("nothing to click: " + name);
     }
 
+    /// <summary>Pointer down or up on an object's handlers, so a button can be held across waits.</summary>
+    public static void Pointer(string name, bool down)
+    {
+        GameObject go = Find(name);
+        if (go == null) { Settings.Output("nothing to press: " + name); return; }
+        var data = new PointerEventData { pointerPress = go };
+        foreach (Component c in go.GetComponents<Component>()) {
+            if (down && c is IPointerDownHandler d) d.OnPointerDown(data);
+            if (!down && c is IPointerUpHandler u) u.OnPointerUp(data);
+        }
+    }
+
     public static void Show()
     {
         Settings.Output("scene: " + SceneManager.GetActiveScene().name);
@@ -101,7 +120,7 @@ public static class Host
             if (t.enabled && !string.IsNullOrEmpty(t.text)) Settings.Output("  " + Path(t.gameObject) + ": " + t.text);
     }
 
-    static readonly string[] sShown = { "text", "sprite", "color", "fontSize", "font", "type", "fillAmount", "value", "isOn", "mute", "interactable", "enabled", "velocity" };
+    static readonly string[] sShown = { "text", "sprite", "color", "fontSize", "font", "type", "fillAmount", "value", "isOn", "mute", "interactable", "enabled", "velocity", "currentState" };
 
     public static void Inspect(string name)
     {
@@ -123,8 +142,18 @@ public static class Host
 
     static string Describe(object value) => value switch {
         null => "null",
+        Sprite s when s && s.name == "" && TextKey(s) != null => "text:" + TextKey(s),
         UnityEngine.Object o => o ? o.name : "null",
         float f => f.ToString("0.###", CultureInfo.InvariantCulture),
         _ => value.ToString()
     };
+
+    /// <summary>The key whose rectangle of the static text bitmap a sprite was cut at (RTTextScript), or null.</summary>
+    public static string TextKey(Sprite s)
+    {
+        var helper = com.rt.androidunityplugintext.TextLibHelper.instance;
+        if (helper == null || helper.tex != s.texture || helper.staticTextBitmapMeta == null) return null;
+        return helper.staticTextBitmapMeta.FirstOrDefault(e => e.Value is System.Collections.Generic.Dictionary<string, object> r
+            && new Rect(Convert.ToSingle(r["x"]), Convert.ToSingle(r["y"]), Convert.ToSingle(r["width"]), Convert.ToSingle(r["height"])).Equals(s.rect)).Key;
+    }
 }

@@ -23,6 +23,8 @@ namespace UnityEngine
         public static string RoomServerUrl = Env("GAME_ROOM_SERVER", "ws://127.0.0.1:15674/ws");
         /// <summary>"host=127.0.0.1:port,..." : web requests to these hosts go to loopback (GAME_HOST_MAP).</summary>
         public static string HostMap = Env("GAME_HOST_MAP", "");
+        /// <summary>Not 0: the seed the host gives UnityEngine.Random when a game scene starts (GAME_SEED).</summary>
+        public static int Seed = int.TryParse(Env("GAME_SEED", "0"), out int seed) ? seed : 0;
         /// <summary>Where logs, toasts and device calls are printed.</summary>
         public static Action<string> Output = Console.WriteLine;
     }

@@ -196,6 +196,7 @@ namespace UnityEngine
         public void SendMessage(string methodName) => mGameObject.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => mGameObject.SendMessage(methodName, value);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => mGameObject.SendMessage(methodName, value, options);
+        public void SendMessage(string methodName, SendMessageOptions options) => mGameObject.SendMessage(methodName, options);
         public override string ToString() => name + " (" + GetType().Name + ")";
     }
 

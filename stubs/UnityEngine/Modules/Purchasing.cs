@@ -1,9 +1,11 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing), the billing stand-in: the builder's products are listed
-// with their ids (titles and descriptions are the ids; there are no prices), and EVERY purchase answers
+// with their ids (title: the id with spaces for '_'; price: the id's leading number in dollars, "10_pack" ->
+// "$10.00", "0.1dollar_pack" -> "$0.10"; description: the id), and EVERY purchase answers
 // unpaid: OnPurchaseFailed(product, PaymentDeclined). Only a test's own call may set UnityPurchasing.PaidForTests,
 // which makes purchases call ProcessPurchase instead. Answers come on the next frame, as a store's do.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace UnityEngine.Purchasing
@@ -55,8 +57,11 @@ namespace UnityEngine.Purchasing
     {
         internal Product(ProductDefinition definition) {
             this.definition = definition;
+            string amount = new string(definition.id.TakeWhile(c => char.IsDigit(c) || c == '.').ToArray());
             metadata = new ProductMetadata {
-                localizedTitle = definition.id, localizedDescription = definition.id, localizedPriceString = ""
+                localizedTitle = definition.id.Replace('_', ' '), localizedDescription = definition.id,
+                localizedPriceString = decimal.TryParse(amount, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal dollars)
+                    ? "$" + dollars.ToString("0.00", CultureInfo.InvariantCulture) : ""
             };
         }
         public ProductDefinition definition { get; }
