@@ -234,9 +234,9 @@ public class Purchaser : MonoBehaviour, IStoreListener
         // this reason with the user to guide their troubleshooting actions.
         Debug.Log(string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", product.definition.storeSpecificId, failureReason));
 
-        if (ShopGetOffScreen != null)
+        if (Instance.ShopGetOffScreen != null)
         {
-            ShopGetOffScreen();
+            Instance.ShopGetOffScreen();
         }
         GameData.mGameData.GetComponent<ToastMessage>().showToastOnUiThread(" Purchase Failed ");
     }

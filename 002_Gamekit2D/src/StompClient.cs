@@ -135,13 +135,20 @@ public class StompClient
             return;
         }
         socket.Log.Output = (data, file) => RTLog.Log(data.Message);
-        socket.OnOpen += (sender, e) => SendConnectFrame(socket);
         socket.OnMessage += (sender, e) => OnSocketMessage(socket, e.Data);
         socket.OnError += (sender, e) => { if (socket == mSocket) ReportFailure(e); };
         socket.OnClose += (sender, e) => OnSocketClose(socket, e);
         mSocket = socket;
-        // WebSocket.Connect blocks until the handshake ends, so it runs off the main thread.
-        Task.Run(() => socket.Connect());
+        // WebSocket.Connect blocks until the handshake ends, so it runs off the main thread. CONNECT
+        // goes out once Connect has returned: the library drops frames that arrive during OnOpen.
+        Task.Run(() =>
+        {
+            socket.Connect();
+            if (socket.ReadyState == WebSocketState.Open)
+            {
+                SendConnectFrame(socket);
+            }
+        });
     }
 
     private void SendConnectFrame(WebSocket socket)

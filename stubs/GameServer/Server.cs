@@ -22,7 +22,7 @@ namespace GameServer
         Server(int wsPort, int httpPort, Action<string> log, int? seed) {
             State = new ServerState(log ?? Console.WriteLine, seed);
             mSockets = new WebSocketServer(IPAddress.Loopback, wsPort);
-            mSockets.Log.Output = (data, file) => State.Log("websocket: " + data);
+            mSockets.Log.Output = (data, file) => State.Log("websocket: " + data.Message.Split('\n')[0].Trim());
             mSockets.AddWebSocketService("/ws", () => new StompSession(State));
             mSockets.Start();
             try {

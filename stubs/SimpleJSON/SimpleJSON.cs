@@ -82,7 +82,7 @@ namespace SimpleJSON
         }
 
         public static implicit operator JSONNode(string s) => s == null ? new JSONNull() : new JSONString(s);
-        public static implicit operator string(JSONNode n) => n is null ? null : n.Value;
+        public static implicit operator string(JSONNode n) => IsNull(n) ? null : n.Value;
         public static implicit operator JSONNode(int v) => new JSONNumber(v);
         public static implicit operator JSONNode(long v) => new JSONNumber(v);
         public static implicit operator JSONNode(float v) => new JSONNumber(FromFloat(v));

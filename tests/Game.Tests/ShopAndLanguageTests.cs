@@ -45,6 +45,11 @@ public class ShopAndLanguageTests : HostTest
         Assert.Contains("TOAST:  Purchase Failed ", Output);
         Assert.Null(Find("ShopPanel"));
         Assert.Equal("5000", Get<Text>("PlayerChips").text);
+
+        // Back on the home screen later, the store (kept from the first visit) still closes this visit's shop.
+        Run("scene HomeScene", "wait 0.2", "click ShopButton", "wait 0.5", "click Content/0/BuyButton", "wait 0.5");
+        Assert.Equal(2, Count("TOAST:  Purchase Failed "));
+        Assert.Null(Find("ShopPanel"));
     }
 
     [Fact]
@@ -156,10 +161,10 @@ public class ShopAndLanguageTests : HostTest
         Assert.Equal(1, Count("DEVICE: createTextBitmap(1 strings)"));
         Texture2D texture = first.GetComponent<Image>().sprite.texture;
         Assert.Same(texture, second.GetComponent<Image>().sprite.texture);
-        Object.Destroy(first);
+        Object.DestroyImmediate(first);
         Run("wait 0.1");
         Assert.True(texture);
-        Object.Destroy(second);
+        Object.DestroyImmediate(second);
         Run("wait 0.1");
         Assert.False(texture);
     }

@@ -210,8 +210,11 @@ namespace UnityEngine
             Safe(() => Tick?.Invoke());
             Each("LateUpdate");
             Coroutines.Resume(true);
-            foreach (Object o in sDestroyQueue.ToList()) DestroyNow(o);
-            sDestroyQueue.Clear();
+            while (sDestroyQueue.Count > 0) {
+                List<Object> queue = sDestroyQueue.ToList();
+                sDestroyQueue.Clear();
+                foreach (Object o in queue) DestroyNow(o);
+            }
             sInFrame = false;
             if (sPendingScene != null) {
                 string scene = sPendingScene;
@@ -275,7 +278,7 @@ namespace UnityEngine
 
         /// <summary>Forgets every object, timer and event (tests start from nothing).</summary>
         public static void Reset() {
-            foreach (GameObject go in GameObject.sAll.ToList()) { go.mDestroyed = true; foreach (Component c in go.mComponents) c.mDestroyed = true; }
+            foreach (GameObject go in GameObject.sAll.ToList()) if (go.transform.parent == null) DestroyNow(go);
             GameObject.sAll.Clear();
             Coroutines.sRunning.Clear();
             sInvokes.Clear();
