@@ -183,6 +183,7 @@ public static class HomeScene
 
         Make.Obj("Purchaser", c, typeof(Purchaser));
         HomeShop.Build(c, screens, indicator, player);
+        HomeSocial.Build(c, screens, indicator);
         Make.Activate(canvas);
     }
 }

@@ -22,6 +22,7 @@ public static class Host
         SceneManager.Register("HomeScene", HomeScene.Build);
         SceneManager.Register("GameSelectionScene", GameSelectionScene.Build);
         SceneManager.Register("GameScene", GameScene.Build);
+        SceneManager.Register("PlayerMatchingScene", PlayerMatchingScene.Build);
         SceneManager.Register("ShooterHomeScene", ShooterHomeScene.Build);
         SceneManager.Register("ShooterGameScene", ShooterGameScene.Build);
     }
@@ -31,6 +32,18 @@ public static class Host
         RegisterScenes();
         SceneManager.LoadScene(scene);
         EngineLoop.Frame(FrameTime);
+    }
+
+    /// <summary>The program waits in real time too, so network answers arrive during a script's waits; tests don't.</summary>
+    public static bool RealTime;
+
+    static void Wait(float seconds)
+    {
+        if (!RealTime) { EngineLoop.Advance(seconds); return; }
+        for (float t = 0; t < seconds - 1e-4f; t += FrameTime) {
+            EngineLoop.Frame(FrameTime);
+            System.Threading.Thread.Sleep((int)(FrameTime * 1000));
+        }
     }
 
     public static void Run(TextReader input)
@@ -68,7 +81,7 @@ public static class Host
             }
             case "press": Pointer(arg, true); break;
             case "release": Pointer(arg, false); break;
-            case "wait": EngineLoop.Advance(float.Parse(arg, CultureInfo.InvariantCulture)); return;
+            case "wait": Wait(float.Parse(arg, CultureInfo.InvariantCulture)); return;
             case "show": Show(); break;
             case "inspect": Inspect(arg); break;
             case "scene": SceneManager.LoadScene(arg); break;
@@ -143,6 +156,7 @@ public static class Host
     static string Describe(object value) => value switch {
         null => "null",
         Sprite s when s && s.name == "" && TextKey(s) != null => "text:" + TextKey(s),
+        Sprite s when s && s.name == "" => "(" + s.rect.width + "x" + s.rect.height + ")",
         UnityEngine.Object o => o ? o.name : "null",
         float f => f.ToString("0.###", CultureInfo.InvariantCulture),
         _ => value.ToString()

@@ -8,6 +8,7 @@ public static class Program
 {
     public static void Main(string[] args)
     {
+        Host.RealTime = true;
         Host.Start(args.Length > 0 ? args[0] : "HomeScene");
         Host.Run(Console.In);
     }
