@@ -359,6 +359,7 @@ public class ChallengeManager : MonoBehaviour
     {
         GetComponent<ChallengeTimer>().CancelTimerOnSuccess();
         mLudoGame.IncreaseXP(mLudoGame.LevelManager.GetXpPerChallengeWinConst());
+        mLudoGame.mIncrementDisplay.mXpValue.text = mLudoGame.LevelManager.GetXp().ToString();
         // The premium points are truncated to int after the multiplier; for example, 10 × 1.5
         // gives 15 and 10 × 1.25 gives 12.
         int vipPoints = (int)(mLudoGame.VipTierManager.GetVipPerChallengeConst() * mLudoGame.VipTierManager.GetVIPIncrementMultiplier());

@@ -196,7 +196,8 @@ public class GameRoom : MonoBehaviour
                     }
                 }
 
-                IEnumerator keyenumerator = mGameManager.LudoGame.mPlayers.GetEnumerator();
+                // A copy: DelPlayer takes the player out of mPlayers.
+                IEnumerator keyenumerator = new ArrayList(mGameManager.LudoGame.mPlayers).GetEnumerator();
                 while(keyenumerator.MoveNext())
                 {
                     Player key = (Player)keyenumerator.Current;

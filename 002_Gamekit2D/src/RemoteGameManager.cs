@@ -404,10 +404,11 @@ public class RemoteGameManager : GameManager
 
 	public override void DiceRolled (int num)
 	{
-		base.DiceRolled (num);
+		// Sent first: choosing a remote player's pawn (in base) may already hand the turn on.
 		if (CurrentPlayer.IsMe) {
 			GameRoom.mGameRoom.sendDiceRolled (num);
 		}
+		base.DiceRolled (num);
 
 	}
 

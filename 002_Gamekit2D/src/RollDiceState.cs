@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 
 /// <summary>
-/// The dice turns. Leaving with a new number (DiceRolled counts the spin first), the running
-/// challenge is judged and the local player is offered the challenges open after this roll.
+/// The dice turns. Leaving with a new number (DiceRolled counts the spin first) after the local
+/// player's roll, the running challenge is judged and the challenges open after this roll are offered.
 /// </summary>
 public class RollDiceState : FSMState<GameManager>
 {
@@ -19,7 +19,8 @@ public class RollDiceState : FSMState<GameManager>
         if (gm.mCurrenPlayerSpinCount == mSpinCountOnEnter) return;
 
         ChallengeManager challengeManager = gm.LudoGame.mChallengeManager;
-        JudgeChallenge(gm);
+        // Four Rolls and Magic Sequence, judged here, count the local player's own rolls only.
+        if (gm.CurrentPlayer.IsMe) JudgeChallenge(gm);
 
         if (challengeManager != null && gm.CurrentPlayer.IsMe &&
             !challengeManager.IsChallengeRunning()) {

@@ -117,7 +117,6 @@ public static class GameScene
         Transform p = go.transform;
         PlayerProfile profile = go.GetComponent<PlayerProfile>();
         profile.mPlayerName = HomeScene.NameLabel("Name", p);
-        profile.mPlayerName.GetComponent<RTTextScript>().key = "";
         profile.mPlayerImage = Make.Image("Picture", p);
         profile.mPlayerImage.sprite = Make.Art("PlayerPicture");
         profile.mPlayerBadge = Make.Image("Badge", p);
@@ -186,7 +185,9 @@ public static class GameScene
         timer.mTimer = Make.Image("TimerFill", timer.mChallenegeObject.transform);
         timer.mChallengeImage = Make.Image("ChallengeImage", timer.mChallenegeObject.transform);
         timer.mSuccess = Make.Obj("ChallengeWon", go.transform);
+        HomeScene.Text("ChallengeWonText", timer.mSuccess.transform, "Challenge won!");
         timer.mFailure = Make.Obj("ChallengeLost", go.transform);
+        HomeScene.Text("ChallengeLostText", timer.mFailure.transform, "Challenge failed");
 
         GameObject panelObject = Make.Obj("ChallengePanel", parent, typeof(Image), typeof(ChallengePanel), typeof(LoopVerticalScrollRect));
         panelObject.tag = Constants.TAG_CHALLENGEPANEL;
@@ -245,27 +246,32 @@ public static class GameScene
         GameObject chatButton = HomeScene.Button("ChatButton", c, "Chat").gameObject;
         ChatPanel chat = Make.Obj("ChatPanel", c, typeof(ChatPanel)).GetComponent<ChatPanel>();
         chat.mChatButton = chatButton;
-        GameObject chatWindow = Make.Obj("ChatWindow", chat.transform);
-        chatButton.GetComponent<Button>().onClick.AddListener(() => chatWindow.SetActive(!chatWindow.activeSelf));
-        string[] messages = { "Hello!", "Well played!" };
+        // The chat window slides in and out but stays active: a profile copies the text of its message buttons.
+        RectTransform chatWindow = (RectTransform)Make.Obj("ChatWindow", chat.transform).transform;
+        chatWindow.anchoredPosition = new Vector2(0, -800);
+        chatButton.GetComponent<Button>().onClick.AddListener(() => chatWindow.anchoredPosition = new Vector2(0, chatWindow.anchoredPosition.y == 0 ? -800 : 0));
+        // The messages' labels carry the language files' keys; the emoji buttons send their index.
+        string[] messages = { "Hello!", "Good luck!", "Well played!", "Hurry up!", "Nice move!", "Thanks!" };
+        string[] keys = { "hello", "good_luck", "well_played", "hurry_up", "nice_move", "thanks" };
         chat.mChatMessages = new GameObject[messages.Length];
         chat.mAnimoji = new Image[2];
         chat.mEmojiAudioClip = new AudioClip[2];
         for (int i = 0; i < messages.Length; i++) {
             int id = i;
-            Button message = HomeScene.Button("ChatMessage" + i, chatWindow.transform, messages[i]);
+            Button message = HomeScene.Button("ChatMessage" + i, chatWindow, messages[i]);
+            message.GetComponentInChildren<Text>(true).gameObject.AddComponent<RTTextScript>().key = keys[i];
             message.onClick.AddListener(() => chat.SendChatMessage(id));
             chat.mChatMessages[i] = message.gameObject;
-            chat.mAnimoji[i] = Make.Button("Emoji" + i, chatWindow.transform).GetComponent<Image>();
+            if (i >= chat.mAnimoji.Length) continue;
+            chat.mAnimoji[i] = Make.Button("Emoji" + i, chatWindow).GetComponent<Image>();
             chat.mAnimoji[i].GetComponent<Button>().onClick.AddListener(() => chat.SendEmojiMessage(id));
             chat.mEmojiAudioClip[i] = Clip("Emoji" + i);
         }
-        Hidden(chatWindow);
 
         board.mPlayerProfile = new PlayerProfile[4];
         for (int i = 0; i < 4; i++) board.mPlayerProfile[i] = Profile(i, c, chat);
 
-        LudoGame game = Make.Obj("LudoGame", c, typeof(LudoGame)).GetComponent<LudoGame>();
+        LudoGame game = Make.Obj("LudoGame", c, typeof(LudoGame), typeof(MoveLog)).GetComponent<LudoGame>();
         game.mBoard = board;
         game.mGraph = graph;
         game.mScreenManager = screens;

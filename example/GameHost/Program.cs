@@ -8,7 +8,8 @@ public static class Program
 {
     public static void Main(string[] args)
     {
-        Host.RealTime = true;
+        // Waits pass in real time too, so network answers arrive; GAME_FAST=1 runs them at once.
+        Host.RealTime = System.Environment.GetEnvironmentVariable("GAME_FAST") != "1";
         Host.Start(args.Length > 0 ? args[0] : "HomeScene");
         Host.Run(Console.In);
     }

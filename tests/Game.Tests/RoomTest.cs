@@ -110,6 +110,8 @@ public abstract class RoomTest : HostTest, IDisposable
 
     protected bool Printed(string part) { lock (Output) return Output.Any(l => l.Contains(part)); }
 
+    protected string TextOf(string name) => Find(name)?.GetComponent<UnityEngine.UI.Text>().text;
+
     protected static bool In(string scene) => SceneManager.GetActiveScene().name == scene;
 
     protected static LudoGame Game => UnityEngine.Object.FindObjectOfType<LudoGame>();
@@ -117,11 +119,12 @@ public abstract class RoomTest : HostTest, IDisposable
     /// <summary>Frames with real time between them (the network answers on other threads) until done; 20 s at most.</summary>
     protected static void Until(Func<bool> done, float seconds = 20)
     {
-        for (int i = 0; i < seconds * 100 && !done(); i++) {
+        bool ok = false;
+        for (int i = 0; i < seconds * 100 && !(ok = done()); i++) {
             Thread.Sleep(10);
             EngineLoop.Frame(Host.FrameTime);
         }
-        Assert.True(done());
+        Assert.True(ok);
     }
 
     /// <summary>From the home screen through the button (Multiplayer or PlayWithFriends) to the game selection.</summary>
@@ -130,6 +133,7 @@ public abstract class RoomTest : HostTest, IDisposable
         Start("HomeScene");
         Run("click " + button);
         Until(() => In("GameSelectionScene"));
+        Run("wait 0.2");   // its Start shows the create panel
     }
 
     void IDisposable.Dispose()

@@ -15,12 +15,8 @@ public class SinglePlayerTests : HostTest, IDisposable
         Settings.Seed = Seed;
     }
 
-    // The turn states are singletons whose events the game's managers subscribe to; the scene is
-    // taken down as a scene change does, so that LudoGame unsubscribes before the next test.
     void IDisposable.Dispose()
     {
-        GameObject canvas = Find("Canvas");
-        if (canvas != null) UnityEngine.Object.DestroyImmediate(canvas);
         Settings.Seed = 0;
         Dispose();
     }

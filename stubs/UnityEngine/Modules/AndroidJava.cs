@@ -1,6 +1,6 @@
 // Stand-in for Unity's Android Java bridge (AndroidJavaClass, AndroidJavaObject, AndroidJavaRunnable): no Java
 // runs here; the device's answers are plain, and what a device would show is printed through Settings.Output.
-//   UnityPlayer.currentActivity: an activity object. runOnUiThread(runnable): runs it at once (main thread).
+//   UnityPlayer.currentActivity: an activity object. runOnUiThread(runnable): prints "DEVICE: runOnUiThread" and runs it at once (main thread).
 //   getUserLanguage: Settings.Language. getRoomInviteCode: Settings.InviteCode.
 //   Toast.makeText(activity, text, length).show(): prints "TOAST: <text>".
 //   Intent (setAction, setType, putExtra, Intent.createChooser) and activity.startActivity(intent): prints
@@ -56,7 +56,7 @@ namespace UnityEngine
 
         object Answer(string method, object[] args) {
             switch (method) {
-                case "runOnUiThread": ((AndroidJavaRunnable)args[0])(); return null;
+                case "runOnUiThread": Settings.Output("DEVICE: runOnUiThread"); ((AndroidJavaRunnable)args[0])(); return null;
                 case "getUserLanguage": return Settings.Language;
                 case "getRoomInviteCode": return Settings.InviteCode;
                 case "setAction": mAction = (string)args[0]; return this;
