@@ -7,8 +7,6 @@ using Xunit;
 
 public class FriendsTests : RoomTest
 {
-    PlayerData Me => GameData.mGameData.mPlayerData;
-
     bool Shown(string name) => Find(name) != null;
 
     [Fact]

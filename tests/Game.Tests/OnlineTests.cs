@@ -6,8 +6,6 @@ using Xunit;
 
 public class OnlineTests : RoomTest
 {
-    PlayerData Me => GameData.mGameData.mPlayerData;
-
     /// <summary>amir waits in a two-player room of 1000; this player joins it from the home screen.</summary>
     StompPlayer Meet()
     {
@@ -83,7 +81,7 @@ public class OnlineTests : RoomTest
     /// <summary>A server message (quotes written '), with the server time and a turn of 10 s; "me" is this player.</summary>
     static void Feed(string json, bool paused = false)
     {
-        SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse(json.Replace('\'', '"').Replace("'me'", "'" + MyId + "'").Replace("\"me\"", "\"" + MyId + "\""));
+        SimpleJSON.JSONNode node = SimpleJSON.JSON.Parse(json.Replace('\'', '"').Replace("\"me\"", "\"" + MyId + "\""));
         node["ts"].AsLong = Latency.CurrentTimeMillis();
         node["du"].AsLong = 10000;
         GameRoom.mGameRoom.WriteToMessageQueue(node, paused);
@@ -136,9 +134,9 @@ public class OnlineTests : RoomTest
         long now = Latency.CurrentTimeMillis();
         latency.calculateLatency(now);
         latency.calculateLatency(now - 1000);   // a message sent 1 s before the last, arriving now
-        Assert.InRange(latency.getLatency(), 750, 800);   // (500 + 1000) / 2
+        Assert.InRange(latency.getLatency(), 750, 900);   // (500 + 1000) / 2, and half the time between the calls
         latency.setDu(10000);
-        Assert.InRange(latency.getDu(), 9200, 9250);
+        Assert.Equal(10000 - latency.getLatency(), latency.getDu());
         latency.calculateLatency(now + 100000);   // far ahead: the mean drops below zero, taken as 0
         Assert.Equal(0, latency.getLatency());
         Assert.Equal(10000, latency.getDu());

@@ -106,6 +106,8 @@ public abstract class RoomTest : HostTest, IDisposable
         return p;
     }
 
+    protected static PlayerData Me => GameData.mGameData.mPlayerData;
+
     protected bool Logged(string part) { lock (ServerLog) return ServerLog.Any(l => l.Contains(part)); }
 
     protected bool Printed(string part) { lock (Output) return Output.Any(l => l.Contains(part)); }

@@ -186,10 +186,12 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             Time.frameCount++;
             while (sPosted.TryDequeue(out Action a)) Safe(a);
-            foreach (MonoBehaviour mb in Live().Where(m => !m.mStarted).ToList()) {
-                mb.mStarted = true;
-                Lifecycle.Call(mb, "Start");
-            }
+            // Objects woken during a Start are started in the same frame, before any Update.
+            for (var fresh = Live().Where(m => !m.mStarted).ToList(); fresh.Count > 0; fresh = Live().Where(m => !m.mStarted).ToList())
+                foreach (MonoBehaviour mb in fresh) {
+                    mb.mStarted = true;
+                    Lifecycle.Call(mb, "Start");
+                }
             sFixedAccumulator += Time.deltaTime;
             float delta = Time.deltaTime;
             while (sFixedAccumulator >= Time.fixedDeltaTime) {
