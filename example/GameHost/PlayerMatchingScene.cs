@@ -86,7 +86,8 @@ public static class PlayerMatchingScene
         share.roomCode = manager.mRoomCode;
         share.GetComponent<Button>().onClick.AddListener(share.OnAndroidTextSharingClick);
 
-        // Buddies to invite to this room (helper-10's panel): HomeSocial.BuddiesPanel(c, screens, indicator);
+        // Buddies to invite to this room.
+        HomeSocial.BuddiesPanel(c, screens, indicator);
         Make.Activate(canvas);
     }
 }

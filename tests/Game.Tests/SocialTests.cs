@@ -86,12 +86,6 @@ public class SocialTests : HostTest, IDisposable
     {
         using GameServer.Server server = StartServer();
         Start("HomeScene");
-        // A matching scene with just the shared buddies panel (the cells invite when the scene has this name).
-        SceneManager.Register("PlayerMatchingScene", () => {
-            GameObject canvas = Make.Root("Canvas", typeof(Canvas));
-            HomeSocial.BuddiesPanel(canvas.transform, HomeScene.Screens(canvas.transform), HomeScene.Indicator(canvas.transform));
-            Make.Activate(canvas);
-        });
         PlayerData me = GameData.mGameData.mPlayerData;
 
         Run("click BuddiesButton");
