@@ -6,7 +6,7 @@ using System;
 /// </summary>
 public class LevelManager
 {
-    public const float XP_PER_LEVEL = 100f;
+    private const float XP_PER_LEVEL = 100f;
 
     public event Action LevelIncrement;
 

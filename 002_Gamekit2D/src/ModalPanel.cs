@@ -23,23 +23,11 @@ public class ModalPanel : MonoBehaviour
 
     private void SetButton(Button button, EventButtonDetails details)
     {
-        if (button == null)
-        {
-            return;
-        }
         button.onClick.RemoveAllListeners();
         button.gameObject.SetActive(details != null);
-        if (details == null)
+        if (details != null)
         {
-            return;
-        }
-        Text title = button.GetComponentInChildren<Text>(true);
-        if (title != null)
-        {
-            title.text = details.buttonTitle;
-        }
-        if (details.action != null)
-        {
+            button.GetComponentInChildren<Text>(true).text = details.buttonTitle;
             button.onClick.AddListener(details.action);
         }
     }

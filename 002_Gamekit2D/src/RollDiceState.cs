@@ -15,15 +15,13 @@ public class RollDiceState : FSMState<GameManager>
     }
 
     public override void Exit(GameManager gm) {
-        // Left without a number (a reset or a connection error): no roll to judge or offer on.
-        if (gm.mCurrenPlayerSpinCount == mSpinCountOnEnter) return;
+        // Left without a number (a reset or a connection error): no roll to judge or offer on. Four
+        // Rolls and Magic Sequence, judged here, count the local player's own rolls only.
+        if (gm.mCurrenPlayerSpinCount == mSpinCountOnEnter || !gm.CurrentPlayer.IsMe) return;
 
+        JudgeChallenge(gm);
         ChallengeManager challengeManager = gm.LudoGame.mChallengeManager;
-        // Four Rolls and Magic Sequence, judged here, count the local player's own rolls only.
-        if (gm.CurrentPlayer.IsMe) JudgeChallenge(gm);
-
-        if (challengeManager != null && gm.CurrentPlayer.IsMe &&
-            !challengeManager.IsChallengeRunning()) {
+        if (challengeManager != null && !challengeManager.IsChallengeRunning()) {
             List<Challenge> challenges = challengeManager.GetAvailableChallenges();
             if (challenges.Count > 0) {
                 challengeManager.GetOnScreen(challenges);

@@ -21,7 +21,7 @@ namespace com.rt.androidunityplugintext
     /// </summary>
     public class TextLibHelper : MonoBehaviour
     {
-        public const string PLUGIN_OBJECT_NAME = "TextLibHelper";
+        private const string PLUGIN_OBJECT_NAME = "TextLibHelper";
         private const string PLUGIN_CLASS = "com.rt.androidunityplugintext.TextLib";
 
         public static TextLibHelper instance;

@@ -16,8 +16,6 @@ public static class GameScene
     const float CellSize = 40f;
     static readonly string[] sNames = { "Red", "Green", "Yellow", "Blue" };
 
-    static AudioClip Clip(string name) => AudioClip.Create(name, 4410, 1, 44100, false);
-
     static GameObject Hidden(GameObject go)
     {
         go.SetActive(false);
@@ -177,9 +175,9 @@ public static class GameScene
         manager.sequence = new List<int>();
         ChallengeTimer timer = go.GetComponent<ChallengeTimer>();
         timer.mAudioSource = go.GetComponent<AudioSource>();
-        timer.mSuccessClip = Clip("ChallengeWon");
-        timer.mFailureCilp = Clip("ChallengeLost");
-        timer.mTimerClip = Clip("ChallengeTimer");
+        timer.mSuccessClip = Make.Clip("ChallengeWon");
+        timer.mFailureCilp = Make.Clip("ChallengeLost");
+        timer.mTimerClip = Make.Clip("ChallengeTimer");
         timer.mChallengeBackground = Make.Image("ChallengeBackground", go.transform);
         timer.mChallenegeObject = Make.Obj("ChallengeTimer", go.transform);
         timer.mTimer = Make.Image("TimerFill", timer.mChallenegeObject.transform);
@@ -209,7 +207,7 @@ public static class GameScene
         Transform holder = Make.Root("Prefabs").transform;
         foreach (System.Type type in new[] { typeof(Human), typeof(Computer) }) {
             Player player = (Player)Make.Obj(type.Name, holder, type).GetComponent(type);
-            player.mPawnChooseClip = Clip("PawnChoose");
+            player.mPawnChooseClip = Make.Clip("PawnChoose");
             Resources.Register("Prefabs/" + type.Name, player.gameObject);
         }
         GameObject pawnObject = Make.Obj("Pawn", holder, typeof(Image), typeof(Button), typeof(Pawn), typeof(PawnHop));
@@ -220,7 +218,7 @@ public static class GameScene
         pawn.mSpriteAtlas = HomeScene.Atlas;
         PawnHop hop = pawnObject.GetComponent<PawnHop>();
         hop.pawn = pawnObject.transform;
-        hop.mPawnHopClip = Clip("PawnHop");
+        hop.mPawnHopClip = Make.Clip("PawnHop");
         Resources.Register("Prefabs/Pawn", pawnObject);
         Resources.Register("Prefabs/HopEffect", Make.Image("HopEffect", holder).gameObject);
 
@@ -265,7 +263,7 @@ public static class GameScene
             if (i >= chat.mAnimoji.Length) continue;
             chat.mAnimoji[i] = Make.Button("Emoji" + i, chatWindow).GetComponent<Image>();
             chat.mAnimoji[i].GetComponent<Button>().onClick.AddListener(() => chat.SendEmojiMessage(id));
-            chat.mEmojiAudioClip[i] = Clip("Emoji" + i);
+            chat.mEmojiAudioClip[i] = Make.Clip("Emoji" + i);
         }
 
         board.mPlayerProfile = new PlayerProfile[4];
@@ -277,10 +275,10 @@ public static class GameScene
         game.mScreenManager = screens;
         game.mSpriteAtlas = HomeScene.Atlas;
         game.mChatButton = chatButton;
-        game.mPawnSafeClip = Clip("PawnSafe");
-        game.mPawnHomeClip = Clip("PawnHome");
-        game.mGameWinClip = Clip("GameWin");
-        game.mPawnReturnClip = Clip("PawnReturn");
+        game.mPawnSafeClip = Make.Clip("PawnSafe");
+        game.mPawnHomeClip = Make.Clip("PawnHome");
+        game.mGameWinClip = Make.Clip("GameWin");
+        game.mPawnReturnClip = Make.Clip("PawnReturn");
         game.mHomeParticleSystem = Make.Obj("HomeParticles", c, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
         game.mWinParticleSystem = Make.Obj("WinParticles", c, typeof(ParticleSystem)).GetComponent<ParticleSystem>();
         game.QuitGamePanelObject = GameSelectionScene.Quit(c);

@@ -25,9 +25,9 @@ public static class HomeScene
         manager.mEffectsSource = sound.AddComponent<AudioSource>();
         manager.mEmojiSource = sound.AddComponent<AudioSource>();
         manager.mBackgroundSource = sound.AddComponent<AudioSource>();
-        manager.mBackgroundSource.clip = AudioClip.Create("BackgroundMusic", 44100 * 60, 1, 44100, false);
+        manager.mBackgroundSource.clip = Make.Clip("BackgroundMusic");
         manager.mBackgroundSource.loop = true;
-        manager.mDiceRollClip = AudioClip.Create("DiceRoll", 44100, 1, 44100, false);
+        manager.mDiceRollClip = Make.Clip("DiceRoll");
         Make.Activate(sound);
         manager.mBackgroundSource.Play();
         Make.Activate(Make.Root("LocalizationManager", typeof(LocalizationManager)));

@@ -20,7 +20,7 @@ public static class HomeSocial
     public static LeaderBoardLoader LeaderBoardPanel(Transform canvas, ScreenManager screens, ActivityIndicator indicator)
     {
         RegisterLeaderBoardCell();
-        GameObject panel = Panel("LeaderBoardPanel", typeof(LeaderBoardLoader), "LeaderBoardCell", canvas, screens, out LoopVerticalScrollRect scroller);
+        GameObject panel = Panel("LeaderBoardPanel", typeof(LeaderBoardLoader), "LeaderBoardContent", "LeaderBoardCell", canvas, screens, out LoopVerticalScrollRect scroller);
         LeaderBoardLoader loader = panel.GetComponent<LeaderBoardLoader>();
         loader.mScroller = scroller;
         loader.mActivityIndicator = indicator;
@@ -37,7 +37,7 @@ public static class HomeSocial
     public static BuddiesLoader BuddiesPanel(Transform canvas, ScreenManager screens, ActivityIndicator indicator)
     {
         RegisterBuddiesCell();
-        GameObject panel = Panel("BuddiesPanel", typeof(BuddiesLoader), "BuddiesCell", canvas, screens, out LoopVerticalScrollRect scroller);
+        GameObject panel = Panel("BuddiesPanel", typeof(BuddiesLoader), "BuddiesContent", "BuddiesCell", canvas, screens, out LoopVerticalScrollRect scroller);
         panel.tag = "BuddiesPanel";
         BuddiesLoader loader = panel.GetComponent<BuddiesLoader>();
         loader.mScroller = scroller;
@@ -48,23 +48,23 @@ public static class HomeSocial
         return loader;
     }
 
-    /// <summary>An inactive panel above the screen with its list (content "NAMEContent") and a close button.</summary>
-    static GameObject Panel(string name, Type loader, string cell, Transform canvas, ScreenManager screens, out LoopVerticalScrollRect scroller)
+    /// <summary>An inactive panel above the screen with its list of cells and a close button (HomeShop's too).</summary>
+    public static GameObject Panel(string name, Type loader, string content, string cell, Transform canvas, ScreenManager screens, out LoopVerticalScrollRect scroller)
     {
         GameObject panel = Make.Obj(name, canvas, typeof(Image), loader);
         panel.AddComponent<StyledPanel>().skinData = HomeScene.Skin;
         RectTransform rect = (RectTransform)panel.transform;
         rect.anchoredPosition = new Vector2(0, 800);
-        GameObject scroll = Make.Obj(name + "Scroll", panel.transform);
+        GameObject scroll = Make.Obj(name.Replace("Panel", "Scroll"), panel.transform);
         scroller = scroll.AddComponent<LoopVerticalScrollRect>();
-        scroller.content = (RectTransform)Make.Obj(name.Replace("Panel", "Content"), scroll.transform, typeof(VerticalLayoutGroup)).transform;
+        scroller.content = (RectTransform)Make.Obj(content, scroll.transform, typeof(VerticalLayoutGroup)).transform;
         scroller.prefabSource.prefabName = cell;
         HomeScene.Button(name + "CloseButton", panel.transform, null, StyledButton.ButtonType.Decline).onClick.AddListener(() => screens.GetOffScreen(rect));
         panel.SetActive(false);
         return panel;
     }
 
-    static GameObject OpenButton(string name, string label, Transform canvas, ScreenManager screens, GameObject panel)
+    public static GameObject OpenButton(string name, string label, Transform canvas, ScreenManager screens, GameObject panel)
     {
         Button button = HomeScene.Button(name, canvas, label, StyledButton.ButtonType.Info);
         button.onClick.AddListener(() => screens.GetOnScreen((RectTransform)panel.transform));
@@ -74,9 +74,8 @@ public static class HomeSocial
     /// <summary>A row (rank, name, chips, badge) or, for a rank below 1, a separator; kept across scenes as an asset is.</summary>
     static void RegisterLeaderBoardCell()
     {
-        if (Resources.Load<GameObject>("LeaderBoardCell") != null) return;
-        GameObject go = Make.Root("LeaderBoardCell", typeof(LeaderBoardCell));
-        go.AddComponent<LayoutElement>().preferredHeight = 100;
+        GameObject go = Make.Cell("LeaderBoardCell", 100, typeof(LeaderBoardCell));
+        if (go == null) return;
         LeaderBoardCell cell = go.GetComponent<LeaderBoardCell>();
         cell.mCell = Make.Obj("Row", go.transform);
         cell.mSaperator = Make.Image("Separator", go.transform).gameObject;
@@ -85,22 +84,17 @@ public static class HomeSocial
         cell.mPlayerChips = HomeScene.Text("Chips", cell.mCell.transform, "");
         cell.mPlayerBadge = Make.Image("Badge", cell.mCell.transform);
         cell.mSpriteAtlas = HomeScene.Atlas;
-        UnityEngine.Object.DontDestroyOnLoad(go);
-        Resources.Register("LeaderBoardCell", go);
     }
 
     /// <summary>A buddy: name, picture and the button that invites or connects.</summary>
     static void RegisterBuddiesCell()
     {
-        if (Resources.Load<GameObject>("BuddiesCell") != null) return;
-        GameObject go = Make.Root("BuddiesCell", typeof(BuddiesCell));
-        go.AddComponent<LayoutElement>().preferredHeight = 100;
+        GameObject go = Make.Cell("BuddiesCell", 100, typeof(BuddiesCell));
+        if (go == null) return;
         BuddiesCell cell = go.GetComponent<BuddiesCell>();
         cell.mPlayerName = HomeScene.NameLabel("Name", go.transform);
         cell.mPlayerImage = Make.Image("Picture", go.transform);
         cell.mInviteButton = HomeScene.Button("InviteButton", go.transform, "Play", StyledButton.ButtonType.PositiveButton);
         cell.mNormalColor = Color.white;
-        UnityEngine.Object.DontDestroyOnLoad(go);
-        Resources.Register("BuddiesCell", go);
     }
 }

@@ -119,7 +119,7 @@ public static class Host
     {
         GameObject go = Find(name);
         if (go == null) { Settings.Output("nothing to press: " + name); return; }
-        var data = new PointerEventData { pointerPress = go };
+        var data = new PointerEventData();
         foreach (Component c in go.GetComponents<Component>()) {
             if (down && c is IPointerDownHandler d) d.OnPointerDown(data);
             if (!down && c is IPointerUpHandler u) u.OnPointerUp(data);
@@ -137,8 +137,7 @@ public static class Host
 
     public static void Inspect(string name)
     {
-        GameObject go = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).FirstOrDefault(g => Named(g, name))
-            ?? GameObjectAnywhere(name);
+        GameObject go = Find(name) ?? Resources.FindObjectsOfTypeAll<Transform>().Select(t => t.gameObject).FirstOrDefault(g => Named(g, name));
         if (go == null) { Settings.Output("no object " + name); return; }
         Settings.Output(Path(go) + " active=" + go.activeInHierarchy + " position=" + go.transform.position + " rotation=" + go.transform.eulerAngles);
         foreach (Component c in go.GetComponents<Component>()) {
@@ -149,9 +148,6 @@ public static class Host
             Settings.Output("  " + c.GetType().Name + " " + string.Join(" ", parts));
         }
     }
-
-    static GameObject GameObjectAnywhere(string name) =>
-        Resources.FindObjectsOfTypeAll<Transform>().Select(t => t.gameObject).FirstOrDefault(g => Named(g, name));
 
     static string Describe(object value) => value switch {
         null => "null",

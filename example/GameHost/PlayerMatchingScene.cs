@@ -21,12 +21,8 @@ public static class PlayerMatchingScene
     /// <summary>A reel cell: a face (ScrollIndexCallback1 sets it on the cell's Image); kept across scenes as an asset is.</summary>
     static void RegisterCell()
     {
-        if (Resources.Load<GameObject>("PlayerCell") != null) return;
-        GameObject go = Make.Root("PlayerCell", typeof(Image), typeof(ScrollIndexCallback1));
-        go.AddComponent<LayoutElement>().preferredHeight = 100;
-        go.GetComponent<ScrollIndexCallback1>().randomImages = new[] { Make.Art("Face1"), Make.Art("Face2"), Make.Art("Face3") };
-        Object.DontDestroyOnLoad(go);
-        Resources.Register("PlayerCell", go);
+        GameObject go = Make.Cell("PlayerCell", 100, typeof(Image), typeof(ScrollIndexCallback1));
+        if (go != null) go.GetComponent<ScrollIndexCallback1>().randomImages = new[] { Make.Art("Face1"), Make.Art("Face2"), Make.Art("Face3") };
     }
 
     /// <summary>An opponent's seat: an endless reel of faces, the name, the add button and the coin effect.</summary>
@@ -70,8 +66,8 @@ public static class PlayerMatchingScene
         manager.mConnectionFailedPanel = GameSelectionScene.FailedPanel(c, out manager.mAnimator);
         manager.mPlayButton = HomeScene.Button("PlayButton", c, "Play", StyledButton.ButtonType.PositiveButton);
         manager.mGoldChest = Make.Image("GoldChest", go.transform).gameObject;
-        manager.mButtonClick = AudioClip.Create("ButtonClick", 4410, 1, 44100, false);
-        manager.mEffectsClip = AudioClip.Create("Chest", 4410, 1, 44100, false);
+        manager.mButtonClick = Make.Clip("ButtonClick");
+        manager.mEffectsClip = Make.Clip("Chest");
 
         manager.mOpponentPanel2Players = new System.Collections.Generic.List<LoopPlayerProfiles>();
         manager.mOpponentPanel = new System.Collections.Generic.List<LoopPlayerProfiles>();

@@ -11,8 +11,8 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    // Accepted for the game's sake; every tween here runs linear.
-    public enum Ease { Linear, OutQuad }
+    // Every tween here runs linear.
+    public enum Ease { Linear }
     public enum LoopType { Restart, Yoyo }
     public enum RotateMode { Fast, WorldAxisAdd }
 
@@ -23,7 +23,6 @@ namespace DG.Tweening
         internal float mDuration, mElapsed;
         internal int mLoops = 1;
         internal LoopType mLoopType;
-        internal Ease mEase = Ease.OutQuad;
         internal bool mRelative, mStarted, mKilled;
         internal TweenCallback mOnComplete, mOnKill;
 
@@ -168,13 +167,6 @@ namespace DG.Tweening
             return hits.Count;
         }
 
-        public static int KillAll(bool complete = false)
-        {
-            List<Tween> all = sTweens.ToList();
-            foreach (Tween t in all) t.Kill(complete);
-            return all.Count;
-        }
-
         internal static T Register<T>(T t) where T : Tween
         {
             Forget();
@@ -220,7 +212,7 @@ namespace DG.Tweening
     public static class TweenSettingsExtensions
     {
         public static T SetId<T>(this T t, object id) where T : Tween { t.mId = id; return t; }
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.mEase = ease; return t; }
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween => t;
         public static T SetRelative<T>(this T t) where T : Tween { t.mRelative = true; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.mOnComplete = action; return t; }
         public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.mOnKill = action; return t; }

@@ -31,11 +31,8 @@ namespace SimpleJSON
         }
         public virtual int Count => 0;
         public virtual IEnumerable<JSONNode> Children => new JSONNode[0];
-        public virtual IEnumerable<string> Keys => new string[0];
         public void Add(JSONNode item) => Add(null, item);
         public virtual void Add(string key, JSONNode item) => throw new InvalidOperationException("not a JSON object or array");
-        public virtual JSONNode Remove(string key) => null;
-        public virtual JSONNode Remove(int index) => null;
 
         public virtual string Value { get => ""; set => Replace(new JSONString(value)); }
         public virtual double AsDouble {
@@ -56,7 +53,6 @@ namespace SimpleJSON
         private static double FromFloat(float f) =>
             double.Parse(f.ToString("R", CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
         public virtual JSONArray AsArray => this as JSONArray;
-        public virtual JSONClass AsObject => this as JSONClass;
 
         public IEnumerator<JSONNode> GetEnumerator() => Children.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -116,19 +112,10 @@ namespace SimpleJSON
             }
         }
         public override int Count => mOrder.Count;
-        public override IEnumerable<string> Keys => mOrder.ToArray();
         public override IEnumerable<JSONNode> Children {
             get { foreach (string k in mOrder.ToArray()) yield return mDict[k]; }
         }
         public override void Add(string key, JSONNode item) => this[key ?? Guid.NewGuid().ToString()] = item;
-        public override JSONNode Remove(string key)
-        {
-            JSONNode n;
-            if (!mDict.TryGetValue(key, out n)) return null;
-            mDict.Remove(key);
-            mOrder.Remove(key);
-            return n;
-        }
         internal override void Write(StringBuilder sb)
         {
             sb.Append('{');
@@ -165,13 +152,6 @@ namespace SimpleJSON
         public override int Count => mList.Count;
         public override IEnumerable<JSONNode> Children => mList.ToArray();
         public override void Add(string key, JSONNode item) => mList.Add(item ?? new JSONNull());
-        public override JSONNode Remove(int index)
-        {
-            if (index < 0 || index >= mList.Count) return null;
-            JSONNode n = mList[index];
-            mList.RemoveAt(index);
-            return n;
-        }
         internal override void Write(StringBuilder sb)
         {
             sb.Append('[');
@@ -241,11 +221,9 @@ namespace SimpleJSON
         }
         public override int Count => mMade is not null ? mMade.Count : 0;
         public override IEnumerable<JSONNode> Children => mMade is not null ? mMade.Children : base.Children;
-        public override IEnumerable<string> Keys => mMade is not null ? mMade.Keys : base.Keys;
         public override void Add(string key, JSONNode item) =>
             Make(key == null ? new JSONArray() : new JSONClass()).Add(key, item);
         public override JSONArray AsArray => Make(new JSONArray()) as JSONArray;
-        public override JSONClass AsObject => Make(new JSONClass()) as JSONClass;
         internal override void Write(StringBuilder sb)
         {
             if (mMade is not null) mMade.Write(sb);

@@ -8,7 +8,7 @@ namespace BTAI
     /// </summary>
     public class Wait : BTNode
     {
-        public float seconds;
+        float seconds;
         float future = -1;
 
         public Wait(float seconds)

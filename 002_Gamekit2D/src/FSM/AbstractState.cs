@@ -50,13 +50,7 @@ namespace FSM
         /// </summary>
         public void SetEvent<TEvent>(string identifier, Action<TEvent> eventTriggeredAction) where TEvent : EventArgs
         {
-            events[identifier] = args => {
-                if (args != null && !(args is TEvent))
-                {
-                    throw new ApplicationException("Event \"" + identifier + "\" expects arguments of type " + typeof(TEvent).Name + ".");
-                }
-                eventTriggeredAction((TEvent)args);
-            };
+            events[identifier] = args => eventTriggeredAction((TEvent)args);
         }
 
         /// <summary>
@@ -69,21 +63,13 @@ namespace FSM
 
         public void AddChild(IState newState, string stateName)
         {
-            if (children.ContainsKey(stateName))
-            {
-                throw new ApplicationException("State \"" + stateName + "\" already has a child of that name.");
-            }
             children.Add(stateName, newState);
             newState.Parent = this;
         }
 
         public void ChangeState(string stateName)
         {
-            IState newState;
-            if (!children.TryGetValue(stateName, out newState))
-            {
-                throw new ApplicationException("Tried to change to state \"" + stateName + "\", but it is not a child of this state.");
-            }
+            IState newState = children[stateName];
             if (activeChild != null)
             {
                 activeChild.Exit();

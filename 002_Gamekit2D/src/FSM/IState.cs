@@ -31,8 +31,5 @@ namespace FSM
 
         void Enter();
         void Exit();
-
-        void AddChild(IState newState);
-        void AddChild(IState newState, string stateName);
     }
 }

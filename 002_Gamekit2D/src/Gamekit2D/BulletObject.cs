@@ -7,18 +7,14 @@ namespace Gamekit2D
     /// </summary>
     public class BulletObject : PoolObject<BulletPool, BulletObject, Vector2>
     {
-        public Transform transform;
         public Rigidbody2D rigidbody2D;
         public SpriteRenderer spriteRenderer;
-        public Bullet bullet;
 
         protected override void SetReferences()
         {
-            transform = instance.transform;
             rigidbody2D = instance.GetComponent<Rigidbody2D>();
             spriteRenderer = instance.GetComponent<SpriteRenderer>();
-            bullet = instance.GetComponent<Bullet>();
-            bullet.bulletPoolObject = this;
+            instance.GetComponent<Bullet>().bulletPoolObject = this;
         }
 
         /// <summary>
@@ -27,7 +23,7 @@ namespace Gamekit2D
         /// </summary>
         public override void WakeUp(Vector2 position)
         {
-            transform.position = position;
+            instance.transform.position = position;
             spriteRenderer.flipY = false;
             instance.SetActive(true);
         }

@@ -29,25 +29,6 @@ namespace Gamekit2D
             return newPoolObject;
         }
 
-        public virtual TObject Pop()
-        {
-            for (int i = 0; i < pool.Count; ++i)
-            {
-                if (pool[i].inPool)
-                {
-                    pool[i].inPool = false;
-                    pool[i].WakeUp();
-                    return pool[i];
-                }
-            }
-
-            TObject newObject = CreateNewPoolObject();
-            pool.Add(newObject);
-            newObject.inPool = false;
-            newObject.WakeUp();
-            return newObject;
-        }
-
         public virtual void Push(TObject poolObject)
         {
             poolObject.inPool = true;

@@ -53,10 +53,10 @@ namespace SG
 		}
 
 		/// <summary>
-		/// A free instance of the prefab at prefabPath, active unless autoActive is false. The pool
+		/// A free, active instance of the prefab at prefabPath. The pool
 		/// is made (of one) if InitPool was not called; null if there is no such prefab.
 		/// </summary>
-		public GameObject GetObjectFromPool (string prefabPath, bool autoActive = true)
+		public GameObject GetObjectFromPool (string prefabPath)
 		{
 			Pool pool;
 			if (!mPools.TryGetValue (prefabPath, out pool)) {
@@ -73,9 +73,7 @@ namespace SG
 				Grow (pool, pool.inflation == PoolInflationType.DOUBLE ? pool.size : 1);
 			}
 			GameObject go = pool.free.Pop ();
-			if (autoActive) {
-				go.SetActive (true);
-			}
+			go.SetActive (true);
 			return go;
 		}
 

@@ -16,12 +16,9 @@ namespace UnityEngine
         public int height { get; set; }
     }
 
-    public enum TextureFormat { ARGB32, RGBA32, RGB24, Alpha8 }
-
     public class Texture2D : Texture
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; name = ""; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
 
         /// <summary>Reads a PNG's size from its header; other bytes leave the texture as it is.</summary>
         public bool LoadImage(byte[] data) {
@@ -37,13 +34,9 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
+            new Sprite { texture = texture, rect = rect, name = texture?.name ?? "" };
 
         /// <summary>Not Unity's: a blank placeholder sprite (missing art) that keeps its name.</summary>
         public static Sprite Blank(string name) {
@@ -52,30 +45,15 @@ namespace UnityEngine
         }
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
-    }
-
     public class Material : Object
     {
-        public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
         public int renderQueue { get; set; } = 2000;
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; renderQueue = source.renderQueue; name = source.name; }
     }
 
     public class Font : Object
     {
         public Font() { }
         public Font(string name) { this.name = name; }
-    }
-
-    public class TextAsset : Object
-    {
-        public TextAsset(string text) { this.text = text; }
-        public string text { get; }
     }
 
     public static class Resources
@@ -86,11 +64,8 @@ namespace UnityEngine
         public static void Register(string path, Object asset) => sAssets[path] = asset;
         public static Object Load(string path) => sAssets.TryGetValue(path, out Object o) ? o : null;
         public static T Load<T>(string path) where T : Object => Load(path) as T;
-        public static Object Load(string path, Type type) => type.IsInstanceOfType(Load(path)) ? Load(path) : null;
         public static T[] FindObjectsOfTypeAll<T>() where T : Object =>
             GameObject.sAll.ToList().SelectMany(g => g.mComponents.OfType<T>()).ToArray();
-        public static void UnloadAsset(Object asset) { }
-        public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Complete(); return op; }
     }
 
     public static class PlayerPrefs
@@ -117,17 +92,11 @@ namespace UnityEngine
             Save();
         }
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
         public static int GetInt(string key, int defaultValue = 0) =>
             Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (int)e.GetDouble() : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.Number ? (float)e.GetDouble() : defaultValue;
         public static string GetString(string key, string defaultValue = "") =>
             Values.TryGetValue(key, out JsonElement e) && e.ValueKind == JsonValueKind.String ? e.GetString() : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save() {
             if (sValues == null) return;
             Directory.CreateDirectory(Settings.DataFolder);
@@ -143,11 +112,7 @@ namespace UnityEngine
         static IEnumerable<FieldInfo> Serialized(Type t) => t.GetFields(Fields)
             .Where(f => !f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null));
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint) {
-            if (obj == null) return "";
-            return JsonSerializer.Serialize(ToTree(obj), new JsonSerializerOptions { WriteIndented = prettyPrint });
-        }
+        public static string ToJson(object obj) => obj == null ? "" : JsonSerializer.Serialize(ToTree(obj));
 
         static object ToTree(object value) {
             switch (value) {
@@ -163,15 +128,9 @@ namespace UnityEngine
             return d;
         }
 
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-        public static object FromJson(string json, Type type) {
-            object obj = Activator.CreateInstance(type, true);
-            FromJsonOverwrite(json, obj);
-            return obj;
-        }
-        public static void FromJsonOverwrite(string json, object obj) {
+        public static T FromJson<T>(string json) {
             using JsonDocument doc = JsonDocument.Parse(json);
-            Fill(doc.RootElement, obj);
+            return (T)Read(doc.RootElement, typeof(T), null);
         }
 
         static void Fill(JsonElement e, object obj) {

@@ -1,39 +1,26 @@
-// Stand-in for Unity's player loop: frames, Time, coroutines, Invoke, end-of-frame destroys, and scene loading.
+// Stand-in for Unity's player loop: frames, Time, coroutines, end-of-frame destroys, and scene loading.
 // EngineLoop is not Unity's: the host steps it.
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 
 namespace UnityEngine
 {
     public static class Time
     {
-        internal static readonly Stopwatch sClock = Stopwatch.StartNew();
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime => deltaTime;
-        public static float unscaledTime => time;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get; internal set; }
-        public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get; internal set; }
-        public static float realtimeSinceStartup => (float)sClock.Elapsed.TotalSeconds;
     }
 
     public class YieldInstruction { }
     public class WaitForEndOfFrame : YieldInstruction { }
-    public class WaitForFixedUpdate : YieldInstruction { }
     public class WaitForSeconds : YieldInstruction
     {
         internal readonly float mSeconds;
         public WaitForSeconds(float seconds) { mSeconds = seconds; }
-    }
-    public class WaitForSecondsRealtime : WaitForSeconds
-    {
-        public WaitForSecondsRealtime(float seconds) : base(seconds) { }
     }
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -42,32 +29,15 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public void Reset() { }
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> mPredicate;
-        public WaitUntil(Func<bool> predicate) { mPredicate = predicate; }
-        public override bool keepWaiting => !mPredicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> mPredicate;
-        public WaitWhile(Func<bool> predicate) { mPredicate = predicate; }
-        public override bool keepWaiting => mPredicate();
-    }
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; protected internal set; }
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
-        protected internal void Complete() { isDone = true; completed?.Invoke(this); }
+        internal void Complete() => isDone = true;
     }
 
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour mOwner;
-        internal IEnumerator mRoutine;
-        internal string mMethod;
         internal readonly Stack<IEnumerator> mStack = new Stack<IEnumerator>();
         internal object mWait;
         internal float mResumeAt;
@@ -79,7 +49,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> sRunning = new List<Coroutine>();
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine) {
-            var co = new Coroutine { mOwner = owner, mRoutine = routine };
+            var co = new Coroutine { mOwner = owner };
             co.mStack.Push(routine);
             if (!owner.gameObject.activeInHierarchy) {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
@@ -147,8 +117,6 @@ namespace UnityEngine
 
     public static class EngineLoop
     {
-        internal class Invocation { public MonoBehaviour mOwner; public string mMethod; public float mAt, mRepeat; }
-        internal static readonly List<Invocation> sInvokes = new List<Invocation>();
         internal static readonly List<Object> sDestroyQueue = new List<Object>();
         internal static readonly List<(float, Action)> sDelayed = new List<(float, Action)>();
         static readonly ConcurrentQueue<Action> sPosted = new ConcurrentQueue<Action>();
@@ -182,9 +150,8 @@ namespace UnityEngine
         /// <summary>Runs one frame of dt seconds.</summary>
         public static void Frame(float dt) {
             sInFrame = true;
-            Time.deltaTime = dt * Time.timeScale;
+            Time.deltaTime = dt;
             Time.time += Time.deltaTime;
-            Time.frameCount++;
             while (sPosted.TryDequeue(out Action a)) Safe(a);
             // Objects woken during a Start are started in the same frame, before any Update.
             for (var fresh = Live().Where(m => !m.mStarted).ToList(); fresh.Count > 0; fresh = Live().Where(m => !m.mStarted).ToList())
@@ -196,15 +163,10 @@ namespace UnityEngine
             float delta = Time.deltaTime;
             while (sFixedAccumulator >= Time.fixedDeltaTime) {
                 sFixedAccumulator -= Time.fixedDeltaTime;
-                Time.fixedTime += Time.fixedDeltaTime;
                 Time.deltaTime = Time.fixedDeltaTime;
                 Each("FixedUpdate");
                 Safe(() => FixedTick?.Invoke());
                 Time.deltaTime = delta;
-            }
-            foreach (Invocation inv in sInvokes.Where(i => i.mAt <= Time.time).ToList()) {
-                if (inv.mRepeat > 0) inv.mAt += inv.mRepeat; else sInvokes.Remove(inv);
-                if (!inv.mOwner.mDestroyed) Lifecycle.Call(inv.mOwner, inv.mMethod);
             }
             foreach (var d in sDelayed.Where(d => d.Item1 <= Time.time).ToList()) { sDelayed.Remove(d); Safe(d.Item2); }
             Each("Update");
@@ -260,7 +222,6 @@ namespace UnityEngine
                 }
                 c.mDestroyed = true;
             }
-            sInvokes.RemoveAll(i => i.mOwner.gameObject == (object)go);
             go.mDestroyed = true;
             GameObject.sAll.Remove(go);
         }
@@ -283,14 +244,12 @@ namespace UnityEngine
             foreach (GameObject go in GameObject.sAll.ToList()) if (go.transform.parent == null) DestroyNow(go);
             GameObject.sAll.Clear();
             Coroutines.sRunning.Clear();
-            sInvokes.Clear();
             sDestroyQueue.Clear();
             sDelayed.Clear();
             while (sPosted.TryDequeue(out _)) { }
             sPendingScene = null;
             QuitRequested = false;
             Time.time = 0;
-            Time.timeScale = 1f;
             Resources.sAssets.Clear();
             SceneManagement.SceneManager.sBuilders.Clear();
             SceneManagement.SceneManager.sActive = null;
@@ -305,34 +264,18 @@ namespace UnityEngine.SceneManagement
     {
         public Scene(string name) { this.name = name; }
         public string name { get; }
-        public int buildIndex => SceneManager.sOrder.IndexOf(name);
-        public bool IsValid() => name != null;
     }
-
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
         internal static readonly Dictionary<string, Action> sBuilders = new Dictionary<string, Action>();
-        internal static readonly List<string> sOrder = new List<string>();
         internal static string sActive;
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         /// <summary>Not Unity's: the host registers how each scene is built.</summary>
-        public static void Register(string name, Action build) {
-            sBuilders[name] = build;
-            if (!sOrder.Contains(name)) sOrder.Add(name);
-        }
+        public static void Register(string name, Action build) => sBuilders[name] = build;
 
         public static Scene GetActiveScene() => new Scene(sActive);
         public static void LoadScene(string name) => EngineLoop.RequestScene(name);
-        public static void LoadScene(int index) => LoadScene(sOrder[index]);
-        public static AsyncOperation LoadSceneAsync(string name) {
-            LoadScene(name);
-            var op = new AsyncOperation();
-            EngineLoop.Post(op.Complete);
-            return op;
-        }
 
         internal static void Build(string name) {
             if (!sBuilders.TryGetValue(name, out Action build)) {
@@ -344,7 +287,6 @@ namespace UnityEngine.SceneManagement
             sActive = name;
             Debug.Log("Scene loaded: " + name);
             build();
-            sceneLoaded?.Invoke(new Scene(name), LoadSceneMode.Single);
         }
     }
 }

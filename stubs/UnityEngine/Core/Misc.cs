@@ -1,4 +1,4 @@
-// Stand-in for Unity's Debug, Application, Screen and script attributes, plus this stand-in's own Settings.
+// Stand-in for Unity's Debug, Application and script attributes, plus this stand-in's own Settings.
 using System;
 using System.IO;
 
@@ -11,7 +11,7 @@ namespace UnityEngine
             string v = Environment.GetEnvironmentVariable(name);
             return string.IsNullOrEmpty(v) ? fallback : v;
         }
-        /// <summary>Where PlayerPrefs and persistentDataPath live (GAME_DATA_DIR).</summary>
+        /// <summary>Where PlayerPrefs live (GAME_DATA_DIR).</summary>
         public static string DataFolder = Env("GAME_DATA_DIR", Path.Combine(Path.GetTempPath(), "game-data"));
         /// <summary>Application.streamingAssetsPath (GAME_STREAMING_ASSETS).</summary>
         public static string StreamingAssets = Env("GAME_STREAMING_ASSETS", Path.Combine(AppContext.BaseDirectory, "StreamingAssets"));
@@ -29,41 +29,22 @@ namespace UnityEngine
         public static Action<string> Output = Console.WriteLine;
     }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-
     public static class Debug
     {
-        public static bool Quiet;
-        static void Print(string kind, object message) { if (!Quiet || kind != "LOG") Settings.Output(kind + ": " + message); }
+        static void Print(string kind, object message) => Settings.Output(kind + ": " + message);
         public static void Log(object message) => Print("LOG", message);
-        public static void Log(object message, Object context) => Print("LOG", message);
-        public static void LogFormat(string format, params object[] args) => Print("LOG", string.Format(format, args));
         public static void LogWarning(object message) => Print("WARNING", message);
-        public static void LogWarning(object message, Object context) => Print("WARNING", message);
         public static void LogError(object message) => Print("ERROR", message);
-        public static void LogError(object message, Object context) => Print("ERROR", message);
-        public static void LogErrorFormat(string format, params object[] args) => Print("ERROR", string.Format(format, args));
         public static void LogException(Exception e) => Print("EXCEPTION", e);
-        public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
     }
 
-    public enum RuntimePlatform { WindowsEditor, OSXEditor, LinuxEditor, Android, IPhonePlayer, WindowsPlayer, LinuxPlayer, OSXPlayer }
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum RuntimePlatform { Android, IPhonePlayer, OSXPlayer }
 
     public static class Application
     {
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
-        public static string persistentDataPath => Settings.DataFolder;
         public static string streamingAssetsPath => Settings.StreamingAssets;
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string version => "1.0";
-        public static string identifier => "com.game.ludo";
         public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = 30;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static void OpenURL(string url) => Settings.Output("OPEN URL: " + url);
         public static void Quit() {
             Settings.Output("APPLICATION QUIT");
@@ -71,31 +52,16 @@ namespace UnityEngine
         }
     }
 
-    public static class Screen
-    {
-        public static int width => 1080;
-        public static int height => 1920;
-        public static float dpi => 320f;
-        public static int sleepTimeout { get; set; }
-    }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; }
-
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        public RequireComponent(Type type) { } public RequireComponent(Type type, Type type2) { }
+        public RequireComponent(Type type) { }
     }
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName, int order) { } }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute
     {

@@ -9,7 +9,6 @@ using System.Reflection;
 namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum HideFlags { None, DontSave }
 
     public class Object
     {
@@ -17,9 +16,7 @@ namespace UnityEngine
         readonly int mId = ++sNextId;
         internal bool mDestroyed;
         public string name { get; set; }
-        public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() => mId;
         public override string ToString() => name;
         public override int GetHashCode() => mId;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && IsNull(this);
@@ -32,18 +29,7 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !IsNull(o);
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object => (T)Cloner.Clone(original, parent, instantiateInWorldSpace);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Instantiate(original, position, rotation, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object {
-            T clone = (T)Cloner.Clone(original, parent, false, true);
-            Transform t = clone is GameObject g ? g.transform : (clone as Component).transform;
-            t.position = position;
-            t.rotation = rotation;
-            Cloner.Activate(t.gameObject);
-            return clone;
-        }
 
         public static void Destroy(Object obj) => Destroy(obj, 0f);
         public static void Destroy(Object obj, float t) {
@@ -80,7 +66,6 @@ namespace UnityEngine
         internal bool mKeep;
         internal string mScene;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components) {
@@ -101,8 +86,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => mActiveSelf;
         public bool activeInHierarchy => !mDestroyed && mActiveSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool CompareTag(string t) => tag == t;
-        public UnityEngine.SceneManagement.Scene scene => new UnityEngine.SceneManagement.Scene(mScene);
 
         public void SetActive(bool value) {
             if (mActiveSelf == value) return;
@@ -132,11 +115,9 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => mComponents.FirstOrDefault(c => !c.mDestroyed && type.IsInstanceOfType(c));
-        public Component GetComponent(string type) => mComponents.FirstOrDefault(c => !c.mDestroyed && c.GetType().Name == type);
         public T[] GetComponents<T>() => mComponents.Where(c => !c.mDestroyed && c is T).Cast<T>().ToArray();
         public Component[] GetComponents(Type type) => mComponents.Where(c => !c.mDestroyed && type.IsInstanceOfType(c)).ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => GetComponentsInChildren(type, includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) {
             var found = new List<Component>();
@@ -147,13 +128,6 @@ namespace UnityEngine
             if (!includeInactive && !t.gameObject.activeInHierarchy) return;
             found.AddRange(t.gameObject.GetComponents(type));
             foreach (Transform child in t.mChildren.ToList()) Collect(child, type, includeInactive, found);
-        }
-        public T GetComponentInParent<T>() {
-            for (Transform t = transform; t != null; t = t.parent) {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null && !c.Equals(null)) return c;
-            }
-            return default;
         }
 
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
@@ -174,8 +148,6 @@ namespace UnityEngine
             return null;
         }
         public static GameObject FindGameObjectWithTag(string tag) => sAll.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => sAll.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 
     public class Component : Object
@@ -185,14 +157,11 @@ namespace UnityEngine
         public Transform transform => mGameObject?.transform;
         public string tag { get => mGameObject.tag; set => mGameObject.tag = value; }
         public new string name { get => mGameObject?.name; set => mGameObject.name = value; }
-        public bool CompareTag(string t) => mGameObject.tag == t;
         public T GetComponent<T>() => mGameObject.GetComponent<T>();
         public Component GetComponent(Type type) => mGameObject.GetComponent(type);
-        public Component GetComponent(string type) => mGameObject.GetComponent(type);
         public T[] GetComponents<T>() => mGameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => mGameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => mGameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => mGameObject.GetComponentInParent<T>();
         public void SendMessage(string methodName) => mGameObject.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => mGameObject.SendMessage(methodName, value);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => mGameObject.SendMessage(methodName, value, options);
@@ -222,21 +191,7 @@ namespace UnityEngine
         internal bool mAwake, mStarted;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine((IEnumerator)Lifecycle.Find(GetType(), methodName, 0).Invoke(this, null));
-        public Coroutine StartCoroutine(string methodName, object value) => StartCoroutine((IEnumerator)Lifecycle.Find(GetType(), methodName, 1).Invoke(this, new[] { value }));
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.mRoutine == routine);
-        public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.mMethod == methodName);
-        public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
-
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) =>
-            EngineLoop.sInvokes.Add(new EngineLoop.Invocation { mOwner = this, mMethod = methodName, mAt = Time.time + time, mRepeat = repeatRate });
-        public void CancelInvoke() => EngineLoop.sInvokes.RemoveAll(i => i.mOwner == (object)this);
-        public void CancelInvoke(string methodName) => EngineLoop.sInvokes.RemoveAll(i => i.mOwner == (object)this && i.mMethod == methodName);
-        public bool IsInvoking(string methodName) => EngineLoop.sInvokes.Any(i => i.mOwner == (object)this && i.mMethod == methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

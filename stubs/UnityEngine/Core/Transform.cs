@@ -8,8 +8,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform mParent;
@@ -36,11 +34,6 @@ namespace UnityEngine
             set => localRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value;
         }
         public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
-        public Vector3 lossyScale => mParent == null ? localScale : Vector3.Scale(mParent.lossyScale, localScale);
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Transform parent { get => mParent; set => SetParent(value, true); }
         public Transform root => mParent == null ? this : mParent.root;
@@ -73,37 +66,18 @@ namespace UnityEngine
 
         public void SetAsLastSibling() { if (mParent != null) { mParent.mChildren.Remove(this); mParent.mChildren.Add(this); } }
         public void SetAsFirstSibling() { if (mParent != null) { mParent.mChildren.Remove(this); mParent.mChildren.Insert(0, this); } }
-        public void SetSiblingIndex(int index) { if (mParent != null) { mParent.mChildren.Remove(this); mParent.mChildren.Insert(Math.Min(index, mParent.mChildren.Count), this); } }
-        public int GetSiblingIndex() => mParent == null ? 0 : mParent.mChildren.IndexOf(this);
-        public bool IsChildOf(Transform p) => this == p || (mParent != null && mParent.IsChildOf(p));
 
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-        public void Rotate(Vector3 eulers, Space relativeTo) {
-            if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.Euler(eulers);
-            else rotation = Quaternion.Euler(eulers) * rotation;
-        }
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
-        public void Translate(Vector3 translation) => position += rotation * translation;
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
+        public void Rotate(float x, float y, float z) => localRotation *= Quaternion.Euler(x, y, z);
 
         public IEnumerator GetEnumerator() => mChildren.ToList().GetEnumerator();
     }
 
     public class RectTransform : Transform
     {
-        public enum Axis { Horizontal, Vertical }
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
-        public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
-        public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) =>
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        public void SetInsetAndSizeFromParentEdge(int edge, float inset, float size) => SetSizeWithCurrentAnchors(edge < 2 ? Axis.Horizontal : Axis.Vertical, size);
+        /// <summary>The pivot is the centre.</summary>
+        public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
     }
 
     /// <summary>Instantiate: copies a hierarchy with its components, pointing references inside it at the copies.</summary>
@@ -111,7 +85,7 @@ namespace UnityEngine
     {
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        internal static Object Clone(Object original, Transform parent, bool worldStays, bool keepInactive = false) {
+        internal static Object Clone(Object original, Transform parent, bool worldStays) {
             if (original is ScriptableObject so) {
                 var copy = (ScriptableObject)Activator.CreateInstance(so.GetType(), true);
                 CopyFields(so, copy, new Dictionary<Object, Object>(), false);
@@ -128,16 +102,14 @@ namespace UnityEngine
                 if (pair.Key is Transform t) {
                     var ct = (Transform)pair.Value;
                     ct.localPosition = t.localPosition; ct.localRotation = t.localRotation; ct.localScale = t.localScale;
-                    if (t is RectTransform rt && ct is RectTransform crt) {
-                        crt.anchorMin = rt.anchorMin; crt.anchorMax = rt.anchorMax; crt.pivot = rt.pivot; crt.sizeDelta = rt.sizeDelta;
-                    }
+                    if (t is RectTransform rt && ct is RectTransform crt) crt.sizeDelta = rt.sizeDelta;
                 }
             Vector3 world = source.transform.position;
             root.transform.mParent = parent;
             parent?.mChildren.Add(root.transform);
             if (parent != null) Retag(root.transform, parent.gameObject.mScene);
             if (worldStays) root.transform.position = world;
-            if (!keepInactive) Activate(root);
+            Activate(root);
             return map[original];
         }
 
@@ -146,7 +118,7 @@ namespace UnityEngine
             foreach (Transform c in t.mChildren) Retag(c, scene);
         }
 
-        internal static void Activate(GameObject root) {
+        static void Activate(GameObject root) {
             root.mActiveSelf = !root.mActiveSelf;
             root.SetActive(!root.mActiveSelf);
         }
@@ -155,7 +127,6 @@ namespace UnityEngine
             var go = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             go.mActiveSelf = source.mActiveSelf;
             go.tag = source.tag;
-            go.layer = source.layer;
             map[source] = go;
             map[source.transform] = go.transform;
             foreach (Component c in source.mComponents.Skip(1)) {
@@ -169,7 +140,6 @@ namespace UnityEngine
                 cc.transform.mParent = go.transform;
                 go.transform.mChildren.Add(cc.transform);
             }
-            // Shell objects are made inactive-looking until wired: take them off the active list's lifecycle.
             return go;
         }
 

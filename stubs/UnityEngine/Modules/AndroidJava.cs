@@ -20,7 +20,7 @@ namespace UnityEngine
 {
     public delegate void AndroidJavaRunnable();
 
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         static readonly AndroidJavaObject sActivity = new AndroidJavaObject("com.unity3d.player.UnityPlayerActivity");
 
@@ -38,7 +38,6 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args) => Answer(methodName, args);
         public T CallStatic<T>(string methodName, params object[] args) => As<T>(Answer(methodName, args));
         public T GetStatic<T>(string fieldName) => As<T>(Static(fieldName));
-        public void Dispose() { }
         public override string ToString() => mClass;
 
         static T As<T>(object value) =>
@@ -49,7 +48,6 @@ namespace UnityEngine
             if (field.StartsWith("ACTION_")) return "android.intent.action." + field.Substring(7);
             if (field.StartsWith("EXTRA_")) return "android.intent.extra." + field.Substring(6);
             if (field == "LENGTH_SHORT") return 0;
-            if (field == "LENGTH_LONG") return 1;
             Settings.Output("DEVICE: " + mClass + "." + field);
             return null;
         }

@@ -11,7 +11,6 @@ namespace UnityEngine
         readonly string mName;
         internal AnimatorStateInfo(string name) { mName = name; }
         public bool IsName(string name) => name == mName || name == "Base Layer." + mName;
-        public int shortNameHash => Animator.StringToHash(mName);
     }
 
     public class Animator : MonoBehaviour
@@ -21,20 +20,18 @@ namespace UnityEngine
 
         static readonly Dictionary<int, string> sNames = new Dictionary<int, string>();
 
-        /// <summary>Not Unity's: the state while no rule holds (and after the object is disabled).</summary>
-        public string defaultState = "Default";
         Dictionary<string, object> mParameters = new Dictionary<string, object>();
         List<Rule> mRules = new List<Rule>();
         List<AnimationEvent> mEvents = new List<AnimationEvent>();
         string mState;
         float mStateTime;
 
-        /// <summary>Not Unity's: the current state's name.</summary>
-        public string currentState => mState ?? defaultState;
+        /// <summary>Not Unity's: the current state's name ("Default" while no rule holds, and after the object is disabled).</summary>
+        public string currentState => mState ?? "Default";
 
         /// <summary>
         /// Not Unity's: the controller's transitions. The current state is that of the first rule (in the order
-        /// added) whose parameter holds its value, else defaultState; e.g. AddRule("Close", true, "End").
+        /// added) whose parameter holds its value, else "Default"; e.g. AddRule("Close", true, "End").
         /// </summary>
         public void AddRule(string parameter, object value, string state) {
             mRules.Add(new Rule { parameter = parameter, value = value, state = state });
@@ -60,10 +57,8 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => Set(name, value);
         public void SetBool(int id, bool value) => Set(NameOf(id), value);
-        public bool GetBool(string name) => Get(name) is bool b && b;
-        public bool GetBool(int id) => GetBool(NameOf(id));
+        public bool GetBool(int id) => Get(NameOf(id)) is bool b && b;
         public void SetInteger(string name, int value) => Set(name, value);
-        public void SetInteger(int id, int value) => Set(NameOf(id), value);
         public int GetInteger(string name) => Get(name) is int i ? i : 0;
         public bool IsInTransition(int layerIndex) => false;
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(currentState);
@@ -79,7 +74,7 @@ namespace UnityEngine
             a is bool || b is bool ? Equals(a, b) : Convert.ToDouble(a) == Convert.ToDouble(b);
 
         void Evaluate() {
-            string next = defaultState;
+            string next = "Default";
             foreach (Rule r in mRules)
                 // An unset parameter holds its default, false or 0, as in Unity.
                 if (Same(Get(r.parameter) ?? (r.value is bool ? (object)false : 0), r.value)) { next = r.state; break; }

@@ -5,17 +5,13 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     public abstract class UnityEventBase<TAction> where TAction : System.Delegate
     {
         List<TAction> mCalls = new List<TAction>();
 
         public void AddListener(TAction call) => mCalls.Add(call);
-        public void RemoveListener(TAction call) => mCalls.Remove(call);
         public void RemoveAllListeners() => mCalls.Clear();
-        /// <summary>Not Unity's: how many run-time listeners are added (tests).</summary>
-        public int listenerCount => mCalls.Count;
         // A copy, so a listener may add or remove listeners while the event runs.
         protected TAction[] Calls => mCalls.ToArray();
     }

@@ -66,7 +66,6 @@ namespace UnityEngine.Networking
         public byte[] data { get; internal set; }
         public string text => data == null ? null : Encoding.UTF8.GetString(data).TrimStart('\uFEFF');
     }
-    public class DownloadHandlerBuffer : DownloadHandler { }
 
     public class UploadHandler
     {
@@ -78,11 +77,7 @@ namespace UnityEngine.Networking
         public UploadHandlerRaw(byte[] data) { this.data = data; }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request) { webRequest = request; }
-        public UnityWebRequest webRequest { get; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest
     {
@@ -101,11 +96,11 @@ namespace UnityEngine.Networking
         public bool isHttpError => responseCode >= 400;
 
         public static UnityWebRequest Get(string uri) =>
-            new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandlerBuffer() };
+            new UnityWebRequest(uri, "GET") { downloadHandler = new DownloadHandler() };
 
         /// <summary>As Unity: the string is sent URL-encoded as a form, unless the upload handler is replaced.</summary>
         public static UnityWebRequest Post(string uri, string postData) => new UnityWebRequest(uri, "POST") {
-            downloadHandler = new DownloadHandlerBuffer(),
+            downloadHandler = new DownloadHandler(),
             uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(Uri.EscapeDataString(postData ?? ""))) {
                 contentType = "application/x-www-form-urlencoded"
             }
@@ -114,7 +109,7 @@ namespace UnityEngine.Networking
         public void SetRequestHeader(string name, string value) => mHeaders[name] = value;
 
         public UnityWebRequestAsyncOperation SendWebRequest() {
-            var op = new UnityWebRequestAsyncOperation(this);
+            var op = new UnityWebRequestAsyncOperation();
             var headers = new Dictionary<string, string>(mHeaders, StringComparer.OrdinalIgnoreCase);
             if (uploadHandler?.contentType != null && !headers.ContainsKey("Content-Type")) headers["Content-Type"] = uploadHandler.contentType;
             WebFetch.Send(method, url, uploadHandler?.data, headers, r => {

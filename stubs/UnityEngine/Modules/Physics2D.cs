@@ -10,7 +10,6 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public bool simulated = true;
 
         public Rigidbody2D() { Physics2D.Hook(); }
 
@@ -19,7 +18,6 @@ namespace UnityEngine
             get => transform.position;
             set => transform.position = new Vector3(value.x, value.y, transform.position.z);
         }
-        public void MovePosition(Vector2 target) => position = target;
     }
 
     public abstract class Collider2D : Behaviour
@@ -29,7 +27,7 @@ namespace UnityEngine
 
         protected Collider2D() { Physics2D.Hook(); }
 
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
+        public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
         public abstract Bounds bounds { get; }
     }
 
@@ -39,25 +37,13 @@ namespace UnityEngine
         public override Bounds bounds => new Bounds((Vector2)transform.position + offset, size);
     }
 
-    public class Collision2D
-    {
-        internal Collision2D(Collider2D collider, Collider2D otherCollider) {
-            this.collider = collider;
-            this.otherCollider = otherCollider;
-        }
-        /// <summary>The other object's collider.</summary>
-        public Collider2D collider { get; }
-        /// <summary>This object's own collider.</summary>
-        public Collider2D otherCollider { get; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
-    }
+    /// <summary>OnCollisionEnter2D's argument (the game reads nothing from it).</summary>
+    public class Collision2D { }
 
     public static class Physics2D
     {
         static bool sHooked;
-        static HashSet<(int, int)> sContacts = new HashSet<(int, int)>();
+        static HashSet<(Collider2D, Collider2D)> sContacts = new HashSet<(Collider2D, Collider2D)>();
 
         internal static void Hook() {
             if (sHooked) return;
@@ -66,23 +52,22 @@ namespace UnityEngine
         }
 
         /// <summary>One fixed step: bodies move, then new contacts are told to both objects.</summary>
-        public static void Simulate() {
+        static void Simulate() {
             List<GameObject> live = GameObject.sAll.Where(g => g.activeInHierarchy).ToList();
             foreach (Rigidbody2D rb in live.SelectMany(g => g.mComponents.OfType<Rigidbody2D>()).ToList())
-                if (rb.simulated && !rb.mDestroyed && rb.velocity != Vector2.zero)
+                if (!rb.mDestroyed && rb.velocity != Vector2.zero)
                     rb.position += rb.velocity * Time.fixedDeltaTime;
 
             List<Collider2D> colliders = live.SelectMany(g => g.mComponents.OfType<Collider2D>()).Where(c => c.enabled).ToList();
-            var contacts = new HashSet<(int, int)>();
+            var contacts = new HashSet<(Collider2D, Collider2D)>();
             var begun = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++) {
                     Collider2D a = colliders[i], b = colliders[j];
                     Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
                     if ((ra == null && rb == null) || (ra != null && ra == rb) || !a.bounds.Intersects(b.bounds)) continue;
-                    var key = (a.GetInstanceID(), b.GetInstanceID());
-                    contacts.Add(key);
-                    if (!sContacts.Contains(key)) begun.Add((a, b));
+                    contacts.Add((a, b));
+                    if (!sContacts.Contains((a, b))) begun.Add((a, b));
                 }
             sContacts = contacts;
             foreach ((Collider2D a, Collider2D b) in begun) {
@@ -90,8 +75,8 @@ namespace UnityEngine
                     Tell(a, "OnTriggerEnter2D", b);
                     Tell(b, "OnTriggerEnter2D", a);
                 } else {
-                    Tell(a, "OnCollisionEnter2D", new Collision2D(b, a));
-                    Tell(b, "OnCollisionEnter2D", new Collision2D(a, b));
+                    Tell(a, "OnCollisionEnter2D", new Collision2D());
+                    Tell(b, "OnCollisionEnter2D", new Collision2D());
                 }
             }
         }

@@ -1,6 +1,6 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing), the billing stand-in: the builder's products are listed
 // with their ids (title: the id with spaces for '_'; price: the id's leading number in dollars, "10_pack" ->
-// "$10.00", "0.1dollar_pack" -> "$0.10"; description: the id), and EVERY purchase answers
+// "$10.00", "0.1dollar_pack" -> "$0.10"), and EVERY purchase answers
 // unpaid: OnPurchaseFailed(product, PaymentDeclined). Only a test's own call may set UnityPurchasing.PaidForTests,
 // which makes purchases call ProcessPurchase instead. Answers come on the next frame, as a store's do.
 using System;
@@ -10,14 +10,10 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum ProductType { Consumable }
     public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
-    }
+    public enum InitializationFailureReason { PurchasingUnavailable }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
     public interface IStoreListener
     {
@@ -33,10 +29,8 @@ namespace UnityEngine.Purchasing
         void InitiatePurchase(Product product);
     }
 
-    public interface IStoreExtension { }
-    public interface IAppleExtensions : IStoreExtension { void RestoreTransactions(Action<bool> callback); }
-    public interface IExtensionProvider { T GetExtension<T>() where T : IStoreExtension; }
-    public interface IPurchasingModule { }
+    public interface IAppleExtensions { void RestoreTransactions(Action<bool> callback); }
+    public interface IExtensionProvider { T GetExtension<T>(); }
 
     public class ProductDefinition
     {
@@ -49,7 +43,6 @@ namespace UnityEngine.Purchasing
     public class ProductMetadata
     {
         public string localizedTitle { get; internal set; }
-        public string localizedDescription { get; internal set; }
         public string localizedPriceString { get; internal set; }
     }
 
@@ -59,7 +52,7 @@ namespace UnityEngine.Purchasing
             this.definition = definition;
             string amount = new string(definition.id.TakeWhile(c => char.IsDigit(c) || c == '.').ToArray());
             metadata = new ProductMetadata {
-                localizedTitle = definition.id.Replace('_', ' '), localizedDescription = definition.id,
+                localizedTitle = definition.id.Replace('_', ' '),
                 localizedPriceString = decimal.TryParse(amount, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal dollars)
                     ? "$" + dollars.ToString("0.00", CultureInfo.InvariantCulture) : ""
             };
@@ -67,9 +60,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; }
         public ProductMetadata metadata { get; }
         public bool availableToPurchase => true;
-        public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
-        public bool hasReceipt => receipt != null;
     }
 
     public class ProductCollection
@@ -85,7 +75,7 @@ namespace UnityEngine.Purchasing
         public Product purchasedProduct { get; }
     }
 
-    public class StandardPurchasingModule : IPurchasingModule
+    public class StandardPurchasingModule
     {
         static readonly StandardPurchasingModule sInstance = new StandardPurchasingModule();
         public static StandardPurchasingModule Instance() => sInstance;
@@ -94,7 +84,7 @@ namespace UnityEngine.Purchasing
     public class ConfigurationBuilder
     {
         internal readonly List<ProductDefinition> mProducts = new List<ProductDefinition>();
-        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) => new ConfigurationBuilder();
+        public static ConfigurationBuilder Instance(StandardPurchasingModule module) => new ConfigurationBuilder();
         public ConfigurationBuilder AddProduct(string id, ProductType type) {
             if (!mProducts.Any(p => p.id == id)) mProducts.Add(new ProductDefinition(id, type));
             return this;
@@ -107,8 +97,6 @@ namespace UnityEngine.Purchasing
         /// Not Unity's: false (unpaid) unless a test's own call sets it; nothing else reads or sets it.
         /// </summary>
         public static bool PaidForTests;
-
-        static int sTransactions;
 
         /// <summary>Answers OnInitialized on the next frame with the builder's products.</summary>
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder) {
@@ -123,7 +111,7 @@ namespace UnityEngine.Purchasing
             public ProductCollection products { get; }
 
             // This store has no platform extensions.
-            public T GetExtension<T>() where T : IStoreExtension => default;
+            public T GetExtension<T>() => default;
 
             public void InitiatePurchase(Product product) {
                 bool paid = PaidForTests;
@@ -133,8 +121,6 @@ namespace UnityEngine.Purchasing
                         mListener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                         return;
                     }
-                    product.transactionID = "test-" + ++sTransactions;
-                    product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\"}";
                     mListener.ProcessPurchase(new PurchaseEventArgs(product));
                 });
             }

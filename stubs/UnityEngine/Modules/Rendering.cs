@@ -1,15 +1,9 @@
 // Stand-in for Unity's renderers and particles: they keep what the scripts set (nothing is drawn).
 namespace UnityEngine
 {
-    public class Renderer : Component
-    {
-        public bool enabled = true;
-    }
-
-    public class SpriteRenderer : Renderer
+    public class SpriteRenderer : Component
     {
         public Sprite sprite;
-        public Color color = Color.white;
         public bool flipX, flipY;
     }
 

@@ -3,21 +3,15 @@ using System;
 
 namespace UnityEngine.Serialization
 {
-    /// <summary>Names a field's former name in saved data; nothing reads it here.</summary>
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    /// <summary>Names a field's former name in saved data (the scripts only name the namespace).</summary>
     public sealed class FormerlySerializedAsAttribute : Attribute
     {
-        public FormerlySerializedAsAttribute(string oldName) { this.oldName = oldName; }
-        public string oldName { get; }
+        public FormerlySerializedAsAttribute(string oldName) { }
     }
 }
 
 namespace UnityEngine.SocialPlatforms.Impl
 {
-    /// <summary>A player of the social platform (none is signed in here).</summary>
-    public class UserProfile
-    {
-        public string userName { get; set; }
-        public string id { get; set; }
-    }
+    /// <summary>A player of the social platform (the scripts only name the namespace).</summary>
+    public class UserProfile { }
 }

@@ -212,7 +212,6 @@ namespace UnityEngine.UI
             RectTransform item = cell.GetComponent<RectTransform>();
             item.SetParent(content, false);
             item.SetAsLastSibling();
-            cell.SetActive(true);
             dataSource.ProvideData(item, itemIdx);
             return item;
         }
