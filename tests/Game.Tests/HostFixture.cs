@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
 
@@ -27,6 +29,16 @@ public abstract class HostTest : IDisposable
     }
 
     protected GameObject Find(string name) => Host.Find(name);
+
+    /// <summary>A loopback port that nothing listens on now.</summary>
+    protected static int FreePort()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
 
     protected T Get<T>(string name) => Find(name).GetComponent<T>();
 

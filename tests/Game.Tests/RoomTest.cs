@@ -90,15 +90,6 @@ public abstract class RoomTest : HostTest, IDisposable
         Settings.RoomServerUrl = "ws://127.0.0.1:" + ws + "/ws";
     }
 
-    static int FreePort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
     internal StompPlayer Friend(string name)
     {
         var p = new StompPlayer(Settings.RoomServerUrl, name);

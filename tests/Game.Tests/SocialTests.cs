@@ -24,15 +24,6 @@ public class SocialTests : HostTest, IDisposable
         Dispose();
     }
 
-    static int FreePort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
-    }
-
     static void MapHosts(int port) =>
         Settings.HostMap = "api.game-backend.example=127.0.0.1:" + port + ",api.game-server.example=127.0.0.1:" + port;
 
