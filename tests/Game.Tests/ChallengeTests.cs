@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class ChallengeTests : HostTest, IDisposable
+public class ChallengeTests : HostTest
 {
     // The seed of example/scripts/challenges.txt: the human's first roll is a 4.
     const int Seed = 36;
@@ -12,15 +12,6 @@ public class ChallengeTests : HostTest, IDisposable
     public ChallengeTests()
     {
         Settings.Seed = Seed;
-    }
-
-    // As in SinglePlayerTests: the scene is taken down so that LudoGame leaves the singleton states.
-    void IDisposable.Dispose()
-    {
-        GameObject canvas = Find("Canvas");
-        if (canvas != null) UnityEngine.Object.DestroyImmediate(canvas);
-        Settings.Seed = 0;
-        Dispose();
     }
 
     LudoGame Game => UnityEngine.Object.FindObjectOfType<LudoGame>();

@@ -45,6 +45,7 @@ public abstract class HostTest : IDisposable
     public void Dispose()
     {
         EngineLoop.Reset();
+        Settings.Seed = 0;
         if (Directory.Exists(DataFolder)) Directory.Delete(DataFolder, true);
     }
 }

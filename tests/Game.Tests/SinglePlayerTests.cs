@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-public class SinglePlayerTests : HostTest, IDisposable
+public class SinglePlayerTests : HostTest
 {
     // A seed whose two-player game the human (tapping its first highlighted pawn) wins.
     const int Seed = 36;
@@ -13,12 +13,6 @@ public class SinglePlayerTests : HostTest, IDisposable
     public SinglePlayerTests()
     {
         Settings.Seed = Seed;
-    }
-
-    void IDisposable.Dispose()
-    {
-        Settings.Seed = 0;
-        Dispose();
     }
 
     LudoGame Game => UnityEngine.Object.FindObjectOfType<LudoGame>();
