@@ -43,6 +43,7 @@ namespace GameServer
         public const long TurnMs = 10000;
         const string Down = "/exchange/down/", Up = "/exchange/up/";
         const int LeaderBoardTop = 10;
+        const string SeatColors = "RGYB";   // the server board's colour letter of each seat
 
         readonly object mLock = new object();
         readonly Action<string> mLog;
@@ -194,10 +195,14 @@ namespace GameServer
             Begin(r);
         }
 
-        /// <summary>Seats the players (two sit opposite), sends BEGIN and the first ACTION.</summary>
+        /// <summary>Seats the players (two sit opposite), each with its pawns on its yard slots, sends BEGIN and the first ACTION.</summary>
         void Begin(Room r) {
             r.Order = new[] { "-1", "-1", "-1", "-1" };
-            for (int i = 0; i < r.Players.Count; i++) r.Order[r.Players.Count == 2 ? i * 2 : i] = r.Players[i].Rdsid;
+            for (int i = 0; i < r.Players.Count; i++) {
+                int seat = r.Players.Count == 2 ? i * 2 : i;
+                r.Order[seat] = r.Players[i].Rdsid;
+                r.Players[i].Pawns = Enumerable.Range(1, 3).Select(k => SeatColors[seat] + "Y" + k).ToList();
+            }
             Log(r.Name + " BEGIN " + string.Join(", ", r.Players.Select(p => p.Name)));
             SendRoom(r, new JsonObject { ["TYPE"] = "BEGIN", ["order"] = new JsonArray(r.Order.Select(s => (JsonNode)s).ToArray()) });
             r.Token = r.Order.First(s => s != "-1");
@@ -256,7 +261,7 @@ namespace GameServer
         }
 
         /// <summary>A player whose pawns are all home (tile names ending in H) has finished.</summary>
-        static bool Playing(Member m) => m.Pawns.Count == 0 || !m.Pawns.All(t => t.EndsWith("H"));
+        static bool Playing(Member m) => !m.Pawns.All(t => t.EndsWith("H"));
 
         /// <summary>The next seat after from still in the room and playing; null when fewer than two play.</summary>
         static string NextToken(Room r, string from) {
