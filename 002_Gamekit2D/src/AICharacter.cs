@@ -143,7 +143,7 @@ public class AICharacter : MonoBehaviour
     // On colliding with another object
     void OnTriggerEnter2D(Collider2D collider)
     {
-        if (collider.gameObject.GetComponent<Bullet>().mBulletType == BulletType.PlayerBullet)
+        if (collider.gameObject.GetComponent<Bullet>() != null && collider.gameObject.GetComponent<Bullet>().mBulletType == BulletType.PlayerBullet)
         {
             mHealth -= collider.gameObject.GetComponent<Bullet>().mDamange;
             // The slider runs 0 to 1 and health starts at 100, so 75 health shows 0.75.

@@ -17,6 +17,9 @@ public class BuddiesCell : MonoBehaviour
 		if (mPlayerName != null) {
 			mPlayerName . GetComponent<DynamicTextTeset> () . staticBmpCreated (BuddiesLoader . mPlist [idx] . playerName); }
 		if (mPlayerImage != null) {
+			if (mWww != null) {
+				mWww . cancel ();
+			}
 			mWww = new RtWWW (BuddiesLoader.mPlist [idx].ImageUrl,
 				CreateSpriteFromTexture, this);
 			StartCoroutine (mWww . fetchImage ());

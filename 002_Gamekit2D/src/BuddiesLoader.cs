@@ -66,6 +66,8 @@ public class BuddiesLoader : MonoBehaviour
 			mActivityIndicator . StopActivityIndicator ();
 
 		} catch (Exception) {
+			mActivityIndicator . StopActivityIndicator ();
+			GameData . mGameData . GetComponent<ToastMessage> () . showToastOnUiThread ("No Buddies.");
 		}
 	}
 }

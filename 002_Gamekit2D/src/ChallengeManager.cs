@@ -148,7 +148,7 @@ public class ChallengeManager : MonoBehaviour
             // This is evaluated inside the loop, so it fires once two pawns are home and the
             // latest non-home pawn is in the home column, even if later pawns change that. It also
             // switches off GetHome30 so the two never show together.
-            if (lastPawn != null && lastPawn.Tile.mTileType == TileType.Home_COLUMN && pawn.isUsedInChallenge == false && mCount == 2) {
+            if (lastPawn != null && lastPawn.Tile.mTileType == TileType.Home_COLUMN && lastPawn.isUsedInChallenge == false && mCount == 2) {
                 mChallenges[WINMOMENTCHALLENGE].SetIsActive(true, lastPawn);
                 mChallenges[GETHOME30CHALLENGE].SetIsActive(false, null);
             }

@@ -30,6 +30,7 @@ public class ChallengePanel : MonoBehaviour
 	{
 		rt . gameObject . SetActive (true);
 		Down . onClick . RemoveAllListeners ();	
+		mCloseButton . onClick . RemoveAllListeners ();
 		rt . DOAnchorPosY (200, 0.2f, false) . SetEase (Ease . Linear) . OnComplete (
 			() => {
 				Down.onClick.AddListener (()=>{GetOnScreen(rt);});

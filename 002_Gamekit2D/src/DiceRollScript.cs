@@ -105,8 +105,13 @@ public class DiceRollScript : MonoBehaviour
         {
             if (mNumber != null && mNumber.text != null)
             {
-                // Input text is a face 1 to 6; unparsable text falls back to random.
+                // Input text is a face 1 to 6; unparsable text, or a number off the die, falls back
+                // to random.
                 rand = int.Parse(mNumber.text) - 1;
+                if (rand < 0 || rand > 5)
+                {
+                    rand = UnityEngine.Random.Range(0, 6);
+                }
             }
         }
         catch (Exception)

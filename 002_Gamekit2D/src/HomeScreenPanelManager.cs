@@ -44,7 +44,7 @@ public class HomeScreenPanelManager : MonoBehaviour
         mSinglePlayerButton.onClick.AddListener(() => SoundManager.instance.PlayClip(mButtonClick));
     }
 
-    void OnDisable()
+    void OnDestroy()
     {
         GameRoom.mGameRoom.StompConnected -= ChangeScreen;
         GameRoom.mGameRoom.OnError -= ConnectionError;

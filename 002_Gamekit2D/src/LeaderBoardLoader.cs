@@ -94,6 +94,8 @@ public class LeaderBoardLoader : MonoBehaviour
             mScroller.RefillCells(0);
             mActivityIndicator.StopActivityIndicator(); 
 		}catch(Exception e){
+            mActivityIndicator.StopActivityIndicator();
+            GameData.mGameData.gameObject.GetComponent<ToastMessage>().showToastOnUiThread("No results.");
 		}
 	}
 }

@@ -108,12 +108,13 @@ public class LoopPlayerProfiles : LoopVerticalScrollRect
     }
 
 	/// <summary>
-	/// Applies a fetched sprite to every child cell's ScrollIndexCallback1. A null sprite returns
-	/// at once, so ResetPlayerDetails leaves the current pictures in place.
+	/// Applies a fetched sprite to every child cell's ScrollIndexCallback1. A null sprite (a failed
+	/// fetch) leaves a seated player's pictures in place; after ResetPlayerDetails it puts back each
+	/// cell's default image.
 	/// </summary>
 	private void CreateSpriteFromTexture(Sprite sprite)
 	{
-        if (sprite == null) {
+        if (sprite == null && isFilled) {
 			return;
 		}
 		for (int i=0;i<content.childCount;i++){			

@@ -57,16 +57,19 @@ public class PawnHop : MonoBehaviour
     {
         // The effect is parented to the target tile.
         hEffect = Instantiate(hopEffect, target);
+        GameObject effect = hEffect;
         hEffect.GetComponent<Image>().color = hopColour;
         Sequence mySequence = DOTween.Sequence().SetId("callbacksequence");
         hEffect.transform.localScale = Vector3.one;
         mySequence.Append(hEffect.transform.DOScale(Vector3.one, 0.2f));
         mySequence.OnComplete(() =>
         {
-            Destroy(hEffect);
-            // Only the latest effect is tracked; an earlier one overwritten here is still
-            // destroyed by its own callback.
-            hEffect = null;
+            Destroy(effect);
+            // Only the latest effect is tracked (for KillTween); each burst destroys its own.
+            if (hEffect == effect)
+            {
+                hEffect = null;
+            }
         });
     }
 

@@ -183,8 +183,8 @@ public class PlayerMatchingSceneManager : MonoBehaviour {
             yield break;
         }
 
-        // The fee is taken only in friend rooms and only just before GameScene loads.
-        if(GameData.mGameData.mGameType == GameType.PlayWithFriends) {
+        // The fee of a public or friend room is taken only just before GameScene loads.
+        if(GameData.mGameData.mGameType == GameType.MultiPlayer || GameData.mGameData.mGameType == GameType.PlayWithFriends) {
             DeductRoomCost();
         }
         ChangeScene.ToScreen("GameScene");
@@ -250,7 +250,9 @@ public class PlayerMatchingSceneManager : MonoBehaviour {
             for(int itr = 0; itr < mOpponentPanel.Count; itr++) {
                 if(mOpponentPanel[itr].rdsid == rdsid) {
                     mOpponentPanel[itr].ResetPlayerDetails();
-                    mOpponentPanel[itr].AddButton.gameObject.SetActive(true);
+                    if(mOpponentPanel[itr].AddButton != null) {
+                        mOpponentPanel[itr].AddButton.gameObject.SetActive(true);
+                    }
                 }
             }
             if(GameRoom.mGameRoom.mPlayerInfos.Count == 1) {

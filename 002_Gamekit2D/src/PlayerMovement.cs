@@ -121,7 +121,7 @@ public class PlayerMovement : MonoBehaviour
     // On colliding with another object
     void OnTriggerEnter2D(Collider2D collider)
     {
-        if (collider.gameObject.GetComponent<Bullet>().mBulletType ==
+        if (collider.gameObject.GetComponent<Bullet>() != null && collider.gameObject.GetComponent<Bullet>().mBulletType ==
             BulletType.EnemyBullet)
         {
             mHealth -= collider.gameObject.GetComponent<Bullet>().mDamange;

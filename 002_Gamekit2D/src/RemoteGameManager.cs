@@ -425,15 +425,16 @@ public class RemoteGameManager : GameManager
 
 	/// <summary>
 	/// Maps server seat colours to the local board colours, using the first character of tile
-	/// names. Seats with no player take the colours that follow the last mapped colour. Add throws
-	/// if two seats map to the same index.
+	/// names. Seats with no player take the colours that follow the last mapped colour (before the
+	/// first seat, the colour before the one the local seat order gives it), wrapping after the
+	/// last colour. Add throws if two seats map to the same index.
 	/// </summary>
 	public void MapColor ()
 	{
         mTileServerToClient = new Dictionary<string, string>();
         mTileClientToServer = new Dictionary<string, string>();
 
-        int count = 0;
+        int count = ((int)LudoGame.mBoard.mPlayerColor - getMyPlayerOrder () + 3) % 4;
 		for (int i = 0; i < GameRoom.mGameRoom.mPlayerOrder.Count; i++) {
 			
 			string token = GameRoom.mGameRoom.mPlayerOrder [i];
@@ -446,7 +447,7 @@ public class RemoteGameManager : GameManager
 				count = (int)p.PlayerYard.color;
 			} else {
 				serverIndex = LudoGame.mBoard.GetColorIndex (i);
-				clientIndex = LudoGame.mBoard.GetColorIndex (++count);
+				clientIndex = LudoGame.mBoard.GetColorIndex (count = (count + 1) % 4);
 			}
 
 			mTileServerToClient.Add (serverIndex, clientIndex);

@@ -45,6 +45,7 @@ public class RtWebRequest
 				mCallback(www.downloadHandler.text);
 			}
 		}
+		www.Dispose();
 	}
 
 	protected static byte[] GetBytes(string str)
@@ -79,6 +80,7 @@ public class RtWebRequest
 				mCallback("Notification Sent");
 			}
 		}
+		www.Dispose();
 	}
 
 	public void cancel()

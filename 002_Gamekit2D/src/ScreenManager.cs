@@ -34,6 +34,8 @@ public class ScreenManager : MonoBehaviour
     {
         SoundManager.instance.PlayClip(mButtonClick);
         anim.gameObject.SetActive(true);
+        // Clearing Close stops a close animation still running from deactivating the panel.
+        anim.SetBool(m_OpenParameterId, false);
         // Last sibling draws above the other UI under the same parent.
         anim.transform.SetAsLastSibling();
     }
@@ -73,6 +75,8 @@ public class ScreenManager : MonoBehaviour
             });
             return;
         }
+        // Mirrored at once, as the slide would, so the next GetOnScreen slides it back in.
+        rt.anchoredPosition = new Vector2(rt.anchoredPosition.x, -rt.anchoredPosition.y);
         mBlackPanel.SetActive(false);
         rt.gameObject.SetActive(false);
     }

@@ -238,9 +238,8 @@ public class SelectionWindowManager : MonoBehaviour
         if (mRoomCost[index] <= GameData.mGameData.mPlayerData.mPlayerChips)
         {
             GameData.mGameData.mRoomEntry = mRoomCost[index];
-            // Chips are deducted before the server has confirmed the join, so a failed join still
-            // leaves the cost deducted.
-            DeductRoomCost();                                                                               //  Deduct Room Entry .
+            // The entry is deducted by PlayerMatchingSceneManager when the game starts, so a join
+            // that fails costs nothing.
             // The last saved PlayerCount picks between a 4-player room and a 2-player room; any
             // value other than 4 counts as 2.
             GameRoom.mGameRoom.SendJoinMessage(mRoomCost[index], (PlayerPrefs.GetInt("PlayerCount") == 4), false);

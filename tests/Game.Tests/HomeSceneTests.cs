@@ -53,6 +53,16 @@ public class HomeSceneTests : HostTest
         Run("click Button2", "wait 0.5");
         Assert.False(quitModal.activeSelf);
 
+        // A panel opened again while its close animation still runs stays open.
+        ScreenManager screens = Get<ScreenManager>("ScreenManager");
+        Animator slow = new GameObject("SlowPanel").AddComponent<Animator>();
+        screens.ClosePanel(slow);
+        Run("wait 0.1");
+        screens.OpenPanel(slow);
+        slow.AddRule("Close", true, "End");   // where the close animation would have ended
+        Run("wait 0.1");
+        Assert.True(slow.gameObject.activeSelf);
+
         Run("click SinglePlayerButton");
         Assert.Equal(GameType.SinglePlayer, GameData.mGameData.mGameType);
         Assert.Contains("LOG: Changing Scene to:GameSelectionScene", Output);

@@ -14,9 +14,10 @@ public class OnlineTests : RoomTest
         Until(() => friend.Last("JOINED") != null);
         Connect("MultiPlayerButton");
         Run("click TwoPlayersToggle", "click RoomCostUp", "click PlayButton");
-        Assert.Equal(4000, Me.mPlayerChips);
+        Assert.Equal(5000, Me.mPlayerChips);   // the fee is taken when the game starts, so a failed join costs nothing
         Until(() => In("PlayerMatchingScene") && TextOf("Seat1/Name") == "amir");
         Until(() => In("GameScene") && Game.GameManager?.CurrentPlayer != null);
+        Assert.Equal(4000, Me.mPlayerChips);
         return friend;
     }
 
@@ -163,6 +164,24 @@ public class OnlineTests : RoomTest
         Feed("{'TYPE':'SPIN','token':'amir','sn':5}");
         Run("wait 1");
         Assert.Equal((Seat("amir"), 5), (Manager.CurrentPlayer, Manager.CurrentNumber));
+
+        // Empty seats, one of them first, take the board's colours in turn from the local player's.
+        EngineLoop.Reset();
+        RemoteGame((int)PlayerColor.RED, "", "me", "", "amir");
+        remote = (RemoteGameManager)Manager;
+        Assert.Equal(PlayerColor.YELLOW, Seat("amir").PlayerYard.color);
+        Assert.Equal(new[] { "B1", "R1", "G1", "Y1" }, new[] { "R1", "G1", "Y1", "B1" }.Select(remote.ChangeServerTileNameToClientBoard));
+    }
+
+    [Fact]
+    public void AHomePanelHiddenAndShownAgainStillConnectsToTheRoomServer()
+    {
+        Start("HomeScene");
+        GameObject home = Find("HomeScreenPanel");
+        home.SetActive(false);
+        home.SetActive(true);
+        Run("click MultiPlayerButton");
+        Until(() => In("GameSelectionScene"));
     }
 }
 

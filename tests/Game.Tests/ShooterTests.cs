@@ -74,6 +74,16 @@ public class ShooterTests : HostTest
         enemy.mGameOver.EndGame += () => ends++;
         long chips = GameData.mGameData.getChips();
 
+        // A trigger that is no bullet (a zone) over both characters hurts neither.
+        GameObject zone = new GameObject("Zone");
+        BoxCollider2D box = zone.AddComponent<BoxCollider2D>();
+        box.isTrigger = true;
+        box.size = new Vector2(1000, 1000);
+        Run("wait 0.1");
+        UnityEngine.Object.Destroy(zone);
+        Assert.DoesNotContain(Output, l => l.StartsWith("EXCEPTION"));
+        Assert.Equal((100f, 100f), (enemy.mHealth, player.mHealth));
+
         player.bulletPool.Pop(enemy.transform.position);
         Run("wait 0.1");
         Assert.Equal(80f, enemy.mHealth);

@@ -81,6 +81,8 @@ public class SinglePlayerTests : HostTest
         Run("click DiceButton", "wait 1", "click Pawn(Clone)");
         Until(() => Waiting(Human));
         Assert.Equal("R7", Human.Pawns[0].Tile.mTileName);
+        Run("wait 0.5");
+        Assert.Null(Find("HopEffect(Clone)"));   // each hop's burst is gone
 
         Run("click DiceButton");
         Until(() => Manager.CurrentPlayer == Computer(1));

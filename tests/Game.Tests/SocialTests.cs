@@ -84,8 +84,10 @@ public class SocialTests : HostTest, IDisposable
         Assert.Equal("Player p2", Get<Text>("BuddiesContent/0/Name").text);
         Assert.Equal(8, Get<Image>("BuddiesContent/0/Picture").sprite.texture.width);
 
-        // On the home screen a buddy connects to a friends room.
-        Run("click BuddiesContent/0/InviteButton");
+        // On the home screen a buddy connects to a friends room; the panel goes back off screen at once.
+        RectTransform buddies = (RectTransform)Find("BuddiesPanel").transform;
+        Run("wait 0.5", "click BuddiesContent/0/InviteButton");
+        Assert.Equal(800, buddies.anchoredPosition.y);
         FramesUntil(() => SceneManager.GetActiveScene().name == "GameSelectionScene");
         Assert.Equal(GameType.PlayWithFriends, GameData.mGameData.mGameType);
 
@@ -149,6 +151,32 @@ public class SocialTests : HostTest, IDisposable
 
         Assert.Empty(LeaderBoardLoader.mPlist);
         Assert.Equal(0, Find("LeaderBoardContent").transform.childCount);
+    }
+
+    [Fact]
+    public void AnAnswerThatIsNoListStopsTheIndicatorAndShowsTheToast()
+    {
+        // A backend that answers every request with an object where a list is due.
+        var backend = new TcpListener(IPAddress.Loopback, 0);
+        backend.Start();
+        new Thread(() => {
+            string body = "{\"error\":\"busy\"}";
+            try {
+                while (true) using (TcpClient client = backend.AcceptTcpClient()) {
+                    client.GetStream().Read(new byte[4096], 0, 4096);
+                    client.GetStream().Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body));
+                }
+            } catch (SocketException) { }
+        }) { IsBackground = true }.Start();
+        MapHosts(((IPEndPoint)backend.LocalEndpoint).Port);
+        Start("HomeScene");
+        foreach ((string list, string toast) in new[] { ("LeaderBoard", "No results."), ("Buddies", "No Buddies.") }) {
+            Run("click " + list + "Button");
+            FramesUntil(() => Output.Contains("TOAST: " + toast));
+            Assert.Null(Find("ActivityIndicator"));
+            Run("click " + list + "PanelCloseButton", "wait 0.5");
+        }
+        backend.Stop();
     }
 
     [Fact]

@@ -79,7 +79,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         readonly Dictionary<string, string> mHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
@@ -107,6 +107,12 @@ namespace UnityEngine.Networking
         };
 
         public void SetRequestHeader(string name, string value) => mHeaders[name] = value;
+
+        /// <summary>Lets go of the handlers and their data.</summary>
+        public void Dispose() {
+            uploadHandler = null;
+            downloadHandler = null;
+        }
 
         public UnityWebRequestAsyncOperation SendWebRequest() {
             var op = new UnityWebRequestAsyncOperation();
