@@ -28,7 +28,7 @@ public class StyledToggle : StyledUIBase
     }
 
     protected override void OnSkinUI() {
-        if (toggle && slider == null) {
+        if (toggle == null || slider == null) {
             return;
         } else {
 
