@@ -71,6 +71,7 @@ public class LocalizationManager : MonoBehaviour
         // Busy-waits on the main thread until the file read ends, so the frame stops until then.
         while (!reader.isDone) { } 
         dataAsJson = reader.text;
+        reader.Dispose();
             
         
 

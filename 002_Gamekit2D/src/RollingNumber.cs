@@ -23,7 +23,7 @@ public class RollingNumber {
 		while(mInitialNumber != mDesiredNumber) {
 			// A target below the start is reached on the first pass.
 			if (mInitialNumber < mDesiredNumber) {
-				mInitialNumber += adder;
+				mInitialNumber = System.Math.Min(mInitialNumber + adder, mDesiredNumber);
 			}else if(mInitialNumber >= mDesiredNumber) {
 				mInitialNumber = mDesiredNumber;
 			}

@@ -134,7 +134,7 @@ namespace UnityEngine.Networking
 namespace UnityEngine
 {
     /// <summary>Unity's older web request: a GET started at once, yieldable until done.</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         public WWW(string url) {
             this.url = url;
@@ -155,5 +155,7 @@ namespace UnityEngine
         }
         public void LoadImageIntoTexture(Texture2D tex) => tex.LoadImage(bytes);
         public override bool keepWaiting => !isDone;
+        /// <summary>Lets go of the data read.</summary>
+        public void Dispose() => bytes = new byte[0];
     }
 }
