@@ -166,7 +166,7 @@ public class SocialTests : HostTest, IDisposable
                     client.GetStream().Read(new byte[4096], 0, 4096);
                     client.GetStream().Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body));
                 }
-            } catch (SocketException) { }
+            } catch (Exception) { }   // stopped, or a client gone before its answer
         }) { IsBackground = true }.Start();
         MapHosts(((IPEndPoint)backend.LocalEndpoint).Port);
         Start("HomeScene");
