@@ -41,7 +41,6 @@ public class AnimatorUtils
     public static string CurrentStackDefaultLog()
     {
         // true includes file names and line numbers when debug symbols exist.
-        System.Diagnostics.StackTrace callStack = new System.Diagnostics.StackTrace(true);
-        return callStack.ToString();
+        return new System.Diagnostics.StackTrace(true).ToString();
     }
 }

@@ -30,7 +30,6 @@ public class ChallengeCell : MonoBehaviour
 	{
 		GameObject . FindGameObjectWithTag ("ChallengePanel") . GetComponent<ChallengePanel> () . GetOffScreen ();
 		RTLog.Log ("accepting challengee..........................." +ChallengePanel . mChallenges [index] . GetName ());
-		GameObject mChallenge = GameObject . FindGameObjectWithTag ("ChallengeManager");
-		mChallenge . GetComponent<ChallengeManager> () . AcceptChallenge (ChallengePanel . mChallenges [index]);
+		GameObject . FindGameObjectWithTag ("ChallengeManager") . GetComponent<ChallengeManager> () . AcceptChallenge (ChallengePanel . mChallenges [index]);
 	}
 }

@@ -7,8 +7,7 @@ public class DoTweenMove : MonoBehaviour
 	public EchoEffect c;
 	void Start ()
 	{
-		Sequence s = DOTween . Sequence ();
-		s . Append (transform . DOMove (GameObject . FindGameObjectWithTag ("GoldBox") . transform . position, 0.2f, false) . OnComplete (
+		DOTween . Sequence () . Append (transform . DOMove (GameObject . FindGameObjectWithTag ("GoldBox") . transform . position, 0.2f, false) . OnComplete (
 			() => {
 				UnityEngine.Object . Destroy (gameObject);
 			}));

@@ -23,8 +23,7 @@ public void staticBmpCreated(string dynamicText, bool reload)
         GetComponent<RTTextScript>().stopDynamicTextWithAscii(dynamicText);
         return;
     }
-    RTTextScript rtt = GetComponent<RTTextScript>();
-    rtt.SetText(dynamicText, reload);
+    GetComponent<RTTextScript>().SetText(dynamicText, reload);
 }
 
 public bool IsASCII(string value)

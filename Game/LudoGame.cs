@@ -218,7 +218,7 @@ public class LudoGame : MonoBehaviour
 	public void IncreaseXP (int incrementConstant)
 	{
 		try{
-			float deltaXp =(float)System.Math.Round(incrementConstant - ((int)(mLevelManager.GetLevel () / 10)) * mLevelManager.GetXpMultiplier (),2);
+			float deltaXp =(float)System.Math.Round(incrementConstant - (mLevelManager.GetLevel () / 10) * mLevelManager.GetXpMultiplier (),2);
 		if (deltaXp <= 0.5f) {
 			deltaXp = 0.5f;
 		}

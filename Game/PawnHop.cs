@@ -39,7 +39,7 @@ public class PawnHop : MonoBehaviour
     {
         SoundManager.instance.PlayClip(mPawnHopClip);
         // Move and scale run in parallel over the same duration.
-        Tweener tween1 = pawn.DOMove(target.position, duration).SetId("pawnmove");
+        pawn.DOMove(target.position, duration).SetId("pawnmove");
         Sequence mySequence = DOTween.Sequence().SetId("pawnsequence");
         // Scale the pawn up:
         mySequence.Append(pawn.DOScale(pawn.localScale*1.4f, duration / 2));

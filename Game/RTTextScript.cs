@@ -73,7 +73,7 @@ public class RTTextScript : MonoBehaviour
     {
         if ((dynamic == false) && com.rt.androidunityplugintext.TextLibHelper.getInstance().isTextureLoaded)
         {
-            imageHandle(com.rt.androidunityplugintext.TextLibHelper.getInstance().tex, (Dictionary<string, object>)com.rt.androidunityplugintext.TextLibHelper.getInstance().staticTextBitmapMeta);
+            imageHandle(com.rt.androidunityplugintext.TextLibHelper.getInstance().tex, com.rt.androidunityplugintext.TextLibHelper.getInstance().staticTextBitmapMeta);
         }
     }
 
@@ -81,7 +81,7 @@ public class RTTextScript : MonoBehaviour
     {
         if ((dynamic == false) && com.rt.androidunityplugintext.TextLibHelper.getInstance().isTextureLoaded)
         {
-            imageHandle(com.rt.androidunityplugintext.TextLibHelper.getInstance().tex, (Dictionary<string, object>)com.rt.androidunityplugintext.TextLibHelper.getInstance().staticTextBitmapMeta);
+            imageHandle(com.rt.androidunityplugintext.TextLibHelper.getInstance().tex, com.rt.androidunityplugintext.TextLibHelper.getInstance().staticTextBitmapMeta);
         }
     }
 

@@ -16,7 +16,7 @@ public class RollingNumber {
 		mDesiredNumber = desiredNumber;
 		mNumberText = text;
 		// Integer step per tick, at least 1; e.g. 0 to 130 over 13 turns steps by 10.
-		adder = System.Math.Max(1L, System.Convert.ToInt64((mDesiredNumber - mInitialNumber) / mTurns));
+		adder = System.Math.Max(1L, (mDesiredNumber - mInitialNumber) / mTurns);
 	}
 
 	public IEnumerator StartRolling() {

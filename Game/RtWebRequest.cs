@@ -50,8 +50,7 @@ public class RtWebRequest
 
 	protected static byte[] GetBytes(string str)
 	{
-		byte[] bytes = Encoding.UTF8.GetBytes(str);
-		return bytes;
+		return Encoding.UTF8.GetBytes(str);
 	}
 
 	public IEnumerator post(string json)
@@ -60,8 +59,7 @@ public class RtWebRequest
 		// sent.
 		UnityWebRequest www = UnityWebRequest.Post(mUrl, "POST");
 		byte[] bytes = GetBytes(json);
-		var uH = new UploadHandlerRaw(bytes);
-		www.uploadHandler = uH;
+		www.uploadHandler = new UploadHandlerRaw(bytes);
 		www.SetRequestHeader("Content-Type", "application/json");
 		yield return www.SendWebRequest();
 		if(www.isNetworkError || www.isHttpError) {
