@@ -366,7 +366,7 @@ public abstract class GameManager
     /// </summary>
     public long GetWinChips() {
         if (GameData.mGameData.mGameType == GameType.SinglePlayer) {
-            return 500;
+            return Constants.SINGLE_PLAYER_WIN;
         }
 
         if (PlayerPrefs.GetInt("PlayerCount") == 2) {
@@ -423,7 +423,7 @@ public abstract class GameManager
     }
 
     public virtual long GetWaitTime() {
-        return 10000;
+        return Constants.WAIT_TIME;
     }
 
     public virtual Player GetPlayerForRdsid(string rdsid) {
