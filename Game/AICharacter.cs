@@ -62,17 +62,17 @@ public class AICharacter : MonoBehaviour
         // same distance.
         if (Mathf.Abs(target.position.x - transform.position.x) > 15)
         {
-            bool direction = false;
+            bool targetOnLeft = false;
             if (target.position.x < transform.position.x)
             {
                 // flipX true faces left, toward a target on the left.
-                direction = true;
+                targetOnLeft = true;
             }
-            GetComponent<SpriteRenderer>().flipX = direction;
+            GetComponent<SpriteRenderer>().flipX = targetOnLeft;
             animator.SetBool("Walk", true);
             // Sets position directly, so mSpeed is distance per call, not per second; 3 moves 3
             // units each tick.
-            rb2d.position = rb2d.position + (direction ? Vector2.left * mSpeed : Vector2.right * mSpeed);
+            rb2d.position = rb2d.position + (targetOnLeft ? Vector2.left * mSpeed : Vector2.right * mSpeed);
         }
     }
 

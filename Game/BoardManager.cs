@@ -26,9 +26,9 @@ public class BoardManager : MonoBehaviour {
 
 	public void OnColorChange ()
 	{
-		foreach (mColorToggle c in mToggle) {
-			if (c . mToggleSwitch . isOn) {
-				PlayerPrefs . SetInt ("PlayerColor" , (int)c . mColor);
+		foreach (mColorToggle colorToggle in mToggle) {
+			if (colorToggle . mToggleSwitch . isOn) {
+				PlayerPrefs . SetInt ("PlayerColor" , (int)colorToggle . mColor);
 			}
 		}
 	}
@@ -38,9 +38,9 @@ public class BoardManager : MonoBehaviour {
 	}
 	public void SelectPlayers ()
 	{
-		foreach (mPlayerCountToggle c in mNoOfPlayers) {
-			if (c . mToggleSwitch . isOn) {
-				PlayerPrefs . SetInt ("PlayerCount" , c . mNumber);
+		foreach (mPlayerCountToggle countToggle in mNoOfPlayers) {
+			if (countToggle . mToggleSwitch . isOn) {
+				PlayerPrefs . SetInt ("PlayerCount" , countToggle . mNumber);
 				gameObject . GetComponent<SelectionWindowManager> () . GetWinAmount ();
 			}
 		}

@@ -37,9 +37,9 @@ public class BuddiesCell : MonoBehaviour
 		}
 		this . gameObject . name = name;
 		mInviteButton . interactable = true;
-		var x = mInviteButton . colors;
-		x . normalColor = mNormalColor;
-		mInviteButton . colors = x;
+		var colors = mInviteButton . colors;
+		colors . normalColor = mNormalColor;
+		mInviteButton . colors = colors;
 	}
 
 	public void ConnectToGameRoom ()
@@ -68,9 +68,9 @@ public class BuddiesCell : MonoBehaviour
 		StartCoroutine (www . post (JsonUtility . ToJson (mNotification)));
 		SoundManager.instance.PlayClip (mButtonClick);
 		mInviteButton . interactable = false;
-		var x = mInviteButton . colors;
-		x . normalColor = x . pressedColor;
-		mInviteButton . colors = x;
+		var colors = mInviteButton . colors;
+		colors . normalColor = colors . pressedColor;
+		mInviteButton . colors = colors;
 	}
 
 	void OnDisable ()

@@ -107,10 +107,10 @@ public class ChallengeManager : MonoBehaviour
             // 1 to 6 cover every possible die face.
             if (pawn.Tile.mTileType != TileType.Home_COLUMN && pawn.Tile.mTileType != TileType.YARD_SLOT) {
                 for (int i = 1; i < 7; i++) {
-                    Tile t = mLudoGame.mGraph.GetTileAfterSteps(pawn.Tile, mLudoGame.mBoard.mPlayerColor, i);
-                    if (t != null) {
-                        foreach (Pawn p in t.Pawns) {
-                            if (p.Player.PlayerYard.color != pawn.Player.PlayerYard.color) {
+                    Tile tileAhead = mLudoGame.mGraph.GetTileAfterSteps(pawn.Tile, mLudoGame.mBoard.mPlayerColor, i);
+                    if (tileAhead != null) {
+                        foreach (Pawn pawnOnTile in tileAhead.Pawns) {
+                            if (pawnOnTile.Player.PlayerYard.color != pawn.Player.PlayerYard.color) {
                                 // When several pawns qualify, the last one checked becomes the
                                 // challenge pawn, because each call overwrites it.
                                 mChallenges[TARGETKILLCHALLENGE].SetIsActive(true, pawn);
@@ -123,10 +123,10 @@ public class ChallengeManager : MonoBehaviour
             // backwards up to 6 tiles for a chasing enemy.
             if (pawn.Tile.mTileType != TileType.Home_COLUMN && pawn.Tile.mTileType != TileType.SAFE && pawn.Tile.mTileType != TileType.YARD_SLOT) {
                 for (int j = 1; j < 7; j++) {
-                    Tile t2 = mLudoGame.mGraph.GetPreviousTileAfterSteps(pawn.Tile, mLudoGame.mBoard.mPlayerColor, j);
-                    if (t2 != null) {
-                        foreach (Pawn p2 in t2.Pawns) {
-                            if (p2.Player.PlayerYard.color != pawn.Player.PlayerYard.color) {
+                    Tile tileBehind = mLudoGame.mGraph.GetPreviousTileAfterSteps(pawn.Tile, mLudoGame.mBoard.mPlayerColor, j);
+                    if (tileBehind != null) {
+                        foreach (Pawn pawnOnTile in tileBehind.Pawns) {
+                            if (pawnOnTile.Player.PlayerYard.color != pawn.Player.PlayerYard.color) {
                                 mChallenges[ESCAPECHALLENGE].SetIsActive(true, pawn);
                             }
                         }

@@ -18,9 +18,9 @@ public class ChatPanel : MonoBehaviour {
     public void SendEmojiMessage(int mMessageId){
         GameRoom.mGameRoom.SendChatMessage("emoji", mMessageId);
     }
-    public void HideChatButton(bool k)
+    public void HideChatButton(bool show)
     {
-        mChatButton.SetActive(k);
+        mChatButton.SetActive(show);
     }
 
     

@@ -102,7 +102,7 @@ public class Computer : Player {
         }
         //checking if there are pieces to be cut by other pieces
         bool Block = false;
-        Pawn wepawn = null;
+        Pawn threatenedPawn = null;
         foreach (Pawn p in PawnSet)
         {
             //if not in home column or safe tile
@@ -118,7 +118,7 @@ public class Computer : Player {
                         if (pawn.Player.PlayerYard.color != p.Player.PlayerYard.color)
                         {
                             // The first threatened pawn is moved to escape.
-                            wepawn = p;
+                            threatenedPawn = p;
                             Block = true;
                             break;
                         }
@@ -133,7 +133,7 @@ public class Computer : Player {
 
         if (Block)
         {
-            return wepawn;
+            return threatenedPawn;
         }
 
         //get safe or move towards home

@@ -6,13 +6,13 @@ public class EchoEffect : MonoBehaviour
 
 	public GameObject mEcho;
 
-	int i = 0;
+	int mEchoCount = 0;
 
 	public IEnumerator StartAnimation ()
 	{
-		while (i < 7) {
-			i++;
-			GameObject instance = Instantiate (mEcho, transform);
+		while (mEchoCount < 7) {
+			mEchoCount++;
+			Instantiate (mEcho, transform);
 			yield return new WaitForSeconds (0.1f);
 		}
 		Destroy (gameObject);

@@ -201,10 +201,10 @@ public abstract class GameManager
             float leastDistance = 30f / (1f + (pawnsOnTileCntMinusOne / 4f));
             // Half the row's total width, so the remaining pawns are centred on the tile: n - 1
             // gaps between n pawns.
-            float reduntend = (leastDistance * (pawnsOnTileCntMinusOne - 1)) / 2;
+            float halfRowWidth = (leastDistance * (pawnsOnTileCntMinusOne - 1)) / 2;
 
             Vector3 pos = tileBeforeMove.gameObject.transform.position;
-            pos.x -= reduntend;
+            pos.x -= halfRowWidth;
 
             foreach (Pawn pawnOnTile in pawnsOnTileBeforeMove) {
                 if (pawnOnTile == pawn) continue;
@@ -235,10 +235,10 @@ public abstract class GameManager
             // 0.667, spacing 20, and the first pawn sits 10 left of centre.
             Vector3 scale = Vector3.one / (1f + (pawnsOnTile.Count / 4f));
             float leastDistance = 30f / (1f + (pawnsOnTile.Count / 4f));
-            float redundend = (leastDistance * (pawnsOnTile.Count - 1)) / 2;
+            float halfRowWidth = (leastDistance * (pawnsOnTile.Count - 1)) / 2;
 
             Vector3 pos = tile.gameObject.transform.position;
-            pos.x -= redundend;
+            pos.x -= halfRowWidth;
 
             foreach (Pawn pawnOnTile in pawnsOnTile) {
                 Vector3 currPos = pos;

@@ -197,15 +197,15 @@ public class GameRoom : MonoBehaviour
                 }
 
                 // A copy: DelPlayer takes the player out of mPlayers.
-                IEnumerator keyenumerator = new ArrayList(mGameManager.LudoGame.mPlayers).GetEnumerator();
-                while(keyenumerator.MoveNext())
+                IEnumerator playerEnumerator = new ArrayList(mGameManager.LudoGame.mPlayers).GetEnumerator();
+                while(playerEnumerator.MoveNext())
                 {
-                    Player key = (Player)keyenumerator.Current;
+                    Player player = (Player)playerEnumerator.Current;
                     // Players missing from the snapshot are treated as having left while paused
                     // and are removed the same way a DEL message removes them.
-                    if(!onlinePlayers.Contains(key.rdsid))
+                    if(!onlinePlayers.Contains(player.rdsid))
                     {
-                        DelPlayer(key.rdsid);
+                        DelPlayer(player.rdsid);
                     }
                 }
                 
@@ -704,15 +704,15 @@ public class GameRoom : MonoBehaviour
         jsonNode["rmsgid"].AsInt = mRoomMsgId;
 
         JSONArray allPawns = new JSONArray();
-        foreach(Pawn tmp in player.Pawns)
+        foreach(Pawn playerPawn in player.Pawns)
         {
             // The moving pawn is reported at its target tile, and all others at their current
             // tile, so the server gets the full post-move layout.
-            if(tmp == pawn && targetTile != null)
+            if(playerPawn == pawn && targetTile != null)
                 allPawns.Add(targetTile.mTileName);
 
             else
-                allPawns.Add(tmp.Tile.mTileName);
+                allPawns.Add(playerPawn.Tile.mTileName);
         }
         for(int i = 0 ; i <allPawns.Count; i++)
         {

@@ -110,18 +110,18 @@ public class Graph : MonoBehaviour {
 
     public void PrintPath(Tile currentTile, Tile endTile, PathDirection direction)
     {
-        Tile Temp = currentTile;
+        Tile stepTile = currentTile;
         // Walks until endTile is reached or the path ends; logs every tile passed.
-        while (Temp != null && Temp != endTile)
+        while (stepTile != null && stepTile != endTile)
         {
-            Temp = GetNextTile(Temp, color, direction);
-            if (Temp != null)
+            stepTile = GetNextTile(stepTile, color, direction);
+            if (stepTile != null)
             {
-                RTLog.Log(Temp);
+                RTLog.Log(stepTile);
             }
         }
 
-        if (Temp != null)
+        if (stepTile != null)
         {
             RTLog.Log("Path found");
         }
@@ -137,19 +137,19 @@ public class Graph : MonoBehaviour {
         Tile end = pawn.Tile;
         Tile start = pawn.Player.PlayerYard.startTile;
         path.Add(start);
-        Tile Temp = start;
-        while(Temp != null && Temp != end)
+        Tile stepTile = start;
+        while(stepTile != null && stepTile != end)
         {
             // Follows the yard's colour, not the graph's own colour field.
-            Temp = GetNextTile(Temp, pawn.Player.PlayerYard.color);
-            if (Temp != null)
+            stepTile = GetNextTile(stepTile, pawn.Player.PlayerYard.color);
+            if (stepTile != null)
             {
-                path.Add(Temp);
+                path.Add(stepTile);
             }
         }
 
         // Null means the pawn's tile is not reachable forward from the yard start.
-        if(Temp != null)
+        if(stepTile != null)
         {
             return path;
         }

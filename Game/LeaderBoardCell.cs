@@ -24,7 +24,7 @@ public class LeaderBoardCell : MonoBehaviour
 		mCell.SetActive (true);
 		mSaperator.SetActive (false);
 		gameObject.GetComponent<LayoutElement> ().preferredHeight = 100;
-		string n = idx.ToString ();
+		string cellName = idx.ToString ();
 		// Rank below 1 turns the cell into a 50-high separator instead of a 100-high row.
 		if (LeaderBoardLoader.mPlist[idx].rank < 1) {
 			mCell.SetActive (false);
@@ -51,6 +51,6 @@ public class LeaderBoardCell : MonoBehaviour
 				mPlayerBadge.sprite = mSpriteAtlas.GetSprite(VipTierManager.mBadgeNames[0]);
 			}
 		}
-		gameObject.name = n;
+		gameObject.name = cellName;
 	}
 }

@@ -77,15 +77,15 @@ public class LeaderBoardLoader : MonoBehaviour
                 GameData.mGameData.gameObject.GetComponent<ToastMessage>().showToastOnUiThread("No results.");
                 return;
             }
-			var N = JSON.Parse(data).AsArray;
-			for (int i = 0; i < N.Count; i++)
+			var rows = JSON.Parse(data).AsArray;
+			for (int i = 0; i < rows.Count; i++)
 			{
                 PlayerLeaderBoardInfo pi = new PlayerLeaderBoardInfo ();
-				pi.playerName = N[i] ["name"].Value;
-				pi.level = N[i] ["level"].AsInt;
-				pi.tier = N[i] ["tier"].AsInt;
-                pi.chips = N[i] ["tokens"].AsLong;
-				pi.rank = N[i]["rank"].AsInt;
+				pi.playerName = rows[i] ["name"].Value;
+				pi.level = rows[i] ["level"].AsInt;
+				pi.tier = rows[i] ["tier"].AsInt;
+                pi.chips = rows[i] ["tokens"].AsLong;
+				pi.rank = rows[i]["rank"].AsInt;
 				mPlist.Add(pi);
 			}
             // totalCount must be set before RefillCells(0) so the scroller builds one cell per

@@ -25,10 +25,10 @@ public class LoadPreferences : MonoBehaviour
         }
         DontDestroyOnLoad(gameObject);
         AndroidJavaClass utilsClass = new AndroidJavaClass("com.mw.comm_module.RTUserData");
-        AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        var updatedVersionOfDetails = currentActivity.Call<string>("getUserLanguage");              //  Java To LoadPrerefences . 
-        LoadPlayerPreferences(updatedVersionOfDetails);
+        AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
+        var userLanguage = currentActivity.Call<string>("getUserLanguage");              //  Java To LoadPrerefences . 
+        LoadPlayerPreferences(userLanguage);
     }
 
     /// <summary>

@@ -15,35 +15,35 @@ public class LocalizationManager : MonoBehaviour
     private Dictionary<string, object[]> key_tex_ref_map = new Dictionary<string, object[]>();                                              //  Localized Text Key Refereces . 
     public void cleanRTText(RTTextScript textScriptComponent)
     {
-        object[] objArr = null;
+        object[] entry = null;
         string key = textScriptComponent.dynamicText;
         // A key with no entry has nothing to release.
-        if (key == null || !key_tex_ref_map.TryGetValue(key, out objArr))
+        if (key == null || !key_tex_ref_map.TryGetValue(key, out entry))
         {
             return;
         }
-        int references = (int)objArr[1];
+        int references = (int)entry[1];
         if (references == 1)
         {
-            Object.Destroy(objArr[0] as Texture2D);
+            Object.Destroy(entry[0] as Texture2D);
             key_tex_ref_map.Remove(key);
             return;
         }
-        objArr[1] = references - 1;
+        entry[1] = references - 1;
     }
     public void setRTTextTextureRef(string key, Texture2D tex, Dictionary<string, object> textBitmapMetaData)
     {
-        object[] objArr = null;
+        object[] entry = null;
         // A new entry stores the count as a boxed int, so the (int) casts here and in cleanRTText
         // depend on that type.
-        if (!key_tex_ref_map.TryGetValue(key, out objArr))
+        if (!key_tex_ref_map.TryGetValue(key, out entry))
         {
-            objArr = new object[] { null, 0, null };
+            entry = new object[] { null, 0, null };
         }
-        objArr[1] = ((int)objArr[1]) + 1;
-        objArr[2] = textBitmapMetaData;
-        objArr[0] = tex;
-        key_tex_ref_map[key] = objArr;
+        entry[1] = ((int)entry[1]) + 1;
+        entry[2] = textBitmapMetaData;
+        entry[0] = tex;
+        key_tex_ref_map[key] = entry;
     }
     void Awake()
     {
@@ -98,13 +98,13 @@ public class LocalizationManager : MonoBehaviour
 
     public void createDynamicTextBitmap(string value, int fontSize, RTTextScript textScriptComponent)
     {
-        object[] objArr = null;
+        object[] entry = null;
         // Texts are cached by their own string, so equal dynamic texts share one texture.
-        if (key_tex_ref_map.TryGetValue(value, out objArr))
+        if (key_tex_ref_map.TryGetValue(value, out entry))
         {
-            if (objArr[0] != null)
+            if (entry[0] != null)
             {
-                textScriptComponent.imageHandle(objArr[0] as Texture2D, objArr[2] as Dictionary<string, object>, true);
+                textScriptComponent.imageHandle(entry[0] as Texture2D, entry[2] as Dictionary<string, object>, true);
             }
         }
         else

@@ -50,10 +50,10 @@ public class PawnHop : MonoBehaviour
         mySequence.AppendInterval(0.05f);
 
         // Add an Action to be called when the whole sequence ends:
-        mySequence.AppendCallback(() => MyCallback(target, hopColour));
+        mySequence.AppendCallback(() => ShowHopEffect(target, hopColour));
     }
 
-    private void MyCallback(Transform target, Color hopColour)
+    private void ShowHopEffect(Transform target, Color hopColour)
     {
         // The effect is parented to the target tile.
         hEffect = Instantiate(hopEffect, target);

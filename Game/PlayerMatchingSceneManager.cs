@@ -198,13 +198,13 @@ public class PlayerMatchingSceneManager : MonoBehaviour {
         // leaves apply on top of them.
         yield return new WaitForEndOfFrame();
         string rdsid = GameData.mGameData.getRdsid();
-        int id = 0;
+        int addedCount = 0;
         for(int itr = 0; itr < GameRoom.mGameRoom.mPlayerInfos.Count; itr++) {
             PlayerInfo pInfo = GameRoom.mGameRoom.mPlayerInfos[itr];
             if(pInfo.rdsid == rdsid)
                 continue;
             AddPlayer(pInfo);
-            id++;
+            addedCount++;
         }
         StartCoroutine(GameRoom.mGameRoom.ProcessMessageQueue());
     }

@@ -69,12 +69,12 @@ public class PlayerMovement : MonoBehaviour
 
     }
 
-    void Movement(bool direction)
+    void Movement(bool moveLeft)
     {
-        GetComponent<SpriteRenderer>().flipX = direction;
+        GetComponent<SpriteRenderer>().flipX = moveLeft;
         mAnim.SetBool("Walk", true);
         // Runs from Update, so mSpeed is distance per frame: 3 moves 3 units each frame.
-        rb2d.position = rb2d.position + (direction ? Vector2.left * mSpeed : Vector2.right * mSpeed);
+        rb2d.position = rb2d.position + (moveLeft ? Vector2.left * mSpeed : Vector2.right * mSpeed);
     }
 
     void Fire()

@@ -290,22 +290,22 @@ public class RemoteGameManager : GameManager
     /// </summary>
     public override bool ResetGameToGivenState(JSONNode jsonNode)
     {
-        JSONNode pJsonNode = jsonNode["p"];
-        JSONArray pArrayNode = pJsonNode["p"].AsArray;
+        JSONNode payloadNode = jsonNode["p"];
+        JSONArray playersNode = payloadNode["p"].AsArray;
         bool discrepancyFound = false;
-        for (int i = 0; i < pArrayNode.Count; i++)
+        for (int i = 0; i < playersNode.Count; i++)
         {
-            JSONNode playerNode = pArrayNode[i];
+            JSONNode playerNode = playersNode[i];
             string rdsid = (string)playerNode["rdsid"];
             var player = GetPlayerForRdsid(rdsid);
             if(player == null)
             {
                 continue;
             }
-            JSONArray pwnsNode = playerNode["pawns"].AsArray;
-            for (int j = 0; j < pwnsNode.Count; j++)
+            JSONArray pawnsNode = playerNode["pawns"].AsArray;
+            for (int j = 0; j < pawnsNode.Count; j++)
             {
-                string serverTileName = (string)pwnsNode[j];
+                string serverTileName = (string)pawnsNode[j];
                 string clientTileName = player.Pawns[j].Tile.mTileName;
                 
                 if (serverTileName != ChangeClientTileNameToServerBoard(clientTileName))
@@ -434,7 +434,7 @@ public class RemoteGameManager : GameManager
         mTileServerToClient = new Dictionary<string, string>();
         mTileClientToServer = new Dictionary<string, string>();
 
-        int count = ((int)LudoGame.mBoard.mPlayerColor - getMyPlayerOrder () + 3) % 4;
+        int lastColor = ((int)LudoGame.mBoard.mPlayerColor - getMyPlayerOrder () + 3) % 4;
 		for (int i = 0; i < GameRoom.mGameRoom.mPlayerOrder.Count; i++) {
 			
 			string token = GameRoom.mGameRoom.mPlayerOrder [i];
@@ -444,10 +444,10 @@ public class RemoteGameManager : GameManager
 			if (p != null) {
 				serverIndex = LudoGame.mBoard.GetColorIndex (i);
 				clientIndex = LudoGame.mBoard.GetColorIndex ((int)p.PlayerYard.color);
-				count = (int)p.PlayerYard.color;
+				lastColor = (int)p.PlayerYard.color;
 			} else {
 				serverIndex = LudoGame.mBoard.GetColorIndex (i);
-				clientIndex = LudoGame.mBoard.GetColorIndex (count = (count + 1) % 4);
+				clientIndex = LudoGame.mBoard.GetColorIndex (lastColor = (lastColor + 1) % 4);
 			}
 
 			mTileServerToClient.Add (serverIndex, clientIndex);

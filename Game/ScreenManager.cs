@@ -11,7 +11,7 @@ public class ScreenManager : MonoBehaviour
     /// </summary>
     const string k_ClosedStateName = "End";
 
-    int m_OpenParameterId;
+    int m_CloseParameterId;
 
     public GameObject mBlackPanel;
     public AudioClip mButtonClick;
@@ -27,7 +27,7 @@ public class ScreenManager : MonoBehaviour
             mBlackPanel.SetActive(false);
         }
         // Setting the "Close" bool to true starts a panel's close animation.
-        m_OpenParameterId = Animator.StringToHash("Close");
+        m_CloseParameterId = Animator.StringToHash("Close");
     }
 
     public void OpenPanel(Animator anim)
@@ -35,7 +35,7 @@ public class ScreenManager : MonoBehaviour
         SoundManager.instance.PlayClip(mButtonClick);
         anim.gameObject.SetActive(true);
         // Clearing Close stops a close animation still running from deactivating the panel.
-        anim.SetBool(m_OpenParameterId, false);
+        anim.SetBool(m_CloseParameterId, false);
         // Last sibling draws above the other UI under the same parent.
         anim.transform.SetAsLastSibling();
     }
@@ -46,7 +46,7 @@ public class ScreenManager : MonoBehaviour
             return;
         }
         SoundManager.instance.PlayClip(mButtonClick);
-        anim.SetBool(m_OpenParameterId, true);
+        anim.SetBool(m_CloseParameterId, true);
 
         // The object is deactivated only after the animator reaches the closed state.
         StartCoroutine(DisablePanelDeleyed(anim));
@@ -119,7 +119,7 @@ public class ScreenManager : MonoBehaviour
                 closedStateReached = anim.GetCurrentAnimatorStateInfo(0).IsName(k_ClosedStateName);
             }
 
-            wantToClose = anim.GetBool(m_OpenParameterId);
+            wantToClose = anim.GetBool(m_CloseParameterId);
 
             yield return new WaitForEndOfFrame();
         }
